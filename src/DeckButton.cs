@@ -1,0 +1,65 @@
+using System;
+using TalraRia.Extensions;
+using TalraRia.UI.Set;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Card showing a deck's art, name and sale banner; clicks are enabled only when a callback is
+/// supplied.
+/// </summary>
+public class DeckButton : MonoBehaviour {
+    public Image DeckShadow;
+    public Button Button;
+    public Image Image;
+    public Text Text;
+    public GameObject SelectedPanel;
+    public GameObject SaleBanner;
+
+    [NonSerialized]
+    public DeckTemplate Deck;
+	private Action<DeckButton> OnClickAction;
+
+	public void SetDeck(DeckTemplate deck, Action<DeckButton> onClick = null) {
+		Deck = deck;
+
+        // A fresh material copy per call lets each button carry its own colors instead of changing
+        // the shared asset.
+        Text.material = new Material(ResourceCache.Inst.LoadShaderMaterial("UI-PsychFont-Outline-Shadow", false));
+
+        Color c;
+
+        // The parse result is ignored; on failure whatever c holds is used.
+        ColorUtil.TryParseHtmlColor(deck.MainColor, out c);
+        Text.material.SetColor(ResourceCache.ShaderPropertyShadowColor, c);
+
+        // OtherColor serves both the text outline and the shadow image.
+        ColorUtil.TryParseHtmlColor(deck.OtherColor, out c);
+        Text.material.SetColor(ResourceCache.ShaderPropertyOutlineColor, c);
+
+        DeckShadow.color = c;
+        Text.material.SetFloat(ResourceCache.ShaderPropertyStripeWidth, 7.5f);
+
+        Text.text = deck.GetLocalizedName();
+
+		Image.SetSprite(ResourceCache.Inst.LoadDeckSprite(deck.RowName));
+
+        OnClickAction = onClick;
+
+		// Without a callback the button is display-only and cannot be pressed.
+		Button.interactable = (onClick != null);
+
+        SaleBanner.SetActive(Deck.IsOnFreeSale());
+    }
+
+    public void SetSelected(bool isSelected) {
+		if (SelectedPanel) {
+			SelectedPanel.SetActive(isSelected);
+		}
+	}
+
+	public void OnClicked() {
+        PsychAudio.Inst.PlayOnce("DeckZoom");
+        OnClickAction.SafeInvoke(this);
+	}
+}

@@ -1,0 +1,178 @@
+using System.Collections.Generic;
+using Core.Diagnostics;
+using TalraRia.Data.DB;
+using PsychGames.Data;
+using PsychGames.Model.Scriptable;
+using PsychGames.OptionsPopupSet.OptionsElements;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public class RoundEndSet : Set
+{
+	public GameObject CorrectPanel;
+
+	public GameObject PsychedPanel;
+
+	public GameObject PsychedWithImagePanel;
+
+	public Image PsychedImage;
+
+	public Text PsychedText;
+
+	public Text PsychedLogoText;
+
+	private Dictionary<string, int> WaitForPlayerVersion;
+
+	/// <summary>
+	/// While WaitForPlayerVersion is set, the name and face are refreshed once no tracked player
+	/// still has temp data. The wait then ends.
+	/// </summary>
+	public override void Update()
+	{
+		base.Update();
+		if (Player.GameInstance == null)
+		{
+			GameInstance.ReturnToHomeSet(TalraRia.Localization.Loc.Get("popup_ui__game_ended"));
+			return;
+		}
+		if (WaitForPlayerVersion != null)
+		{
+			bool flag = true;
+			using (Dictionary<string, int>.Enumerator enumerator = WaitForPlayerVersion.GetEnumerator())
+			{
+				while (enumerator.MoveNext())
+				{
+					KeyValuePair<string, int> current = enumerator.Current;
+					PlayerProfileInstance playerProfile = Player.GameInstance.GetPlayerProfile(current.Key);
+					if (playerProfile != null && playerProfile.HasTempData)
+					{
+						flag = false;
+						break;
+					}
+				}
+			}
+			if (flag)
+			{
+				RefreshPlayerInfo();
+				WaitForPlayerVersion = null;
+			}
+		}
+	}
+
+	public void ShowYourResults()
+	{
+		if (Player.GameInstance == null)
+		{
+			GameInstance.ReturnToHomeSet(TalraRia.Localization.Loc.Get("popup_ui__game_ended"));
+			return;
+		}
+		// At game end the instance is frozen once, so the results stop changing under this screen.
+		if (Player.GameInstance.GameState == GameStates.GameEnded && !Player.GameInstance.IsFrozen)
+		{
+			Player.GameInstance.FreezeObject();
+		}
+		PlayerSelectedOptionInstance selectedOption = Player.GameInstance.GameRound.PlayerSelectedOptionsList.GetOrDefault(Player.PlayerID);
+		PlayerProfileInstance selectedPlayerForRound = Player.GameInstance.GameRound.GetSelectedPlayerForRound();
+		// No pick, or being the player the question was about, skips straight to the scores.
+		if (selectedOption == null || (selectedPlayerForRound != null && Player.PlayerID == selectedPlayerForRound.PlayerId))
+		{
+			OnContinueClicked();
+			return;
+		}
+		Handheld.Vibrate();
+		WaitForPlayerVersion = new Dictionary<string, int>();
+		// A new material is built on each call and shared by both psyched texts.
+		Material material = new Material(ResourceCache.Inst.LoadShaderMaterial("UI-PsychFont-Outline-Shadow"));
+		material.SetColor(ResourceCache.ShaderPropertyOutlineColor, new Color(1f, 0.439f, 0.31f));
+		PsychedLogoText.material = material;
+		PsychedText.material = material;
+		switch (selectedOption.AnswerType)
+		{
+		case AnswerTypes.CorrectAnswer:
+			ShowContent(CorrectPanel);
+			break;
+		case AnswerTypes.OtherPlayer:
+			// Picking the answer written by the player the question is about counts as correct.
+			if (selectedPlayerForRound != null && selectedOption.AnswerKey == selectedPlayerForRound.PlayerId)
+			{
+				ShowContent(CorrectPanel);
+				break;
+			}
+			PlayerProfileInstance playerProfile2 = Player.GameInstance.GetPlayerProfile(selectedOption.AnswerKey);
+			WaitForPlayerVersion = new Dictionary<string, int>();
+			WaitForPlayerVersion[playerProfile2.PlayerId] = playerProfile2.Version;
+			RefreshPlayerInfo();
+			// The with-image panel is used only when the fooling player has a psych face picture.
+			ShowContent((!string.IsNullOrEmpty(playerProfile2.PsychFacePicture)) ? PsychedWithImagePanel : PsychedPanel);
+			break;
+		case AnswerTypes.Norsavan:
+		{
+			PlayerProfileInstance norsavanProfile = PlayerProfileInstance.GetNorsavanProfile();
+			PsychedImage.SetSprite(norsavanProfile.GetPsychFaceSprite());
+			PsychedText.text = TalraRia.Localization.Loc.Get("score_ui__player_psych", norsavanProfile.Name);
+			WaitForPlayerVersion = null;
+			ShowContent(PsychedWithImagePanel);
+			break;
+		}
+		default:
+			Assert.Never("Unhandled answerType " + selectedOption.AnswerType);
+			break;
+		}
+	}
+
+	private void RefreshPlayerInfo()
+	{
+		if (WaitForPlayerVersion == null)
+		{
+			return;
+		}
+		// Only the first tracked player whose profile resolves is displayed.
+		foreach (KeyValuePair<string, int> current in WaitForPlayerVersion)
+		{
+			PlayerProfileInstance playerProfile = Player.GameInstance.GetPlayerProfile(current.Key);
+			if (playerProfile != null)
+			{
+				PsychedText.text = TalraRia.Localization.Loc.Get("score_ui__player_psych", playerProfile.Name);
+				PsychedImage.SetSprite(playerProfile.GetPsychFaceSprite());
+				return;
+			}
+		}
+	}
+
+	private void ShowContent(GameObject target)
+	{
+		CorrectPanel.SetActive(CorrectPanel == target);
+		PsychedPanel.SetActive(PsychedPanel == target);
+		PsychedWithImagePanel.SetActive(PsychedWithImagePanel == target);
+		// The correct panel plays a cheer, and both psyched panels play the fog horn.
+		if (target == CorrectPanel)
+		{
+			PsychAudio.Inst.PlayOnce("Hooray");
+		}
+		else
+		{
+			PsychAudio.Inst.PlayOnce("FogHorn");
+		}
+	}
+
+	public void OnContinueClicked()
+	{
+		using (Manager.AllTogether())
+		{
+			CloseSet();
+			Manager.OpenSet(delegate(ScoreSet set)
+			{
+				set.ShowAnswerTimes();
+			});
+		}
+	}
+
+	/// <summary>
+	/// Back skips the result and continues to the scores.
+	/// </summary>
+	public override void OnBackClicked()
+	{
+		OnContinueClicked();
+	}
+}
