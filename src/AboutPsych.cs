@@ -1,5 +1,4 @@
-using TalraRia.Localization;
-using TalraRia.Plugins;
+using MfUnity.Localization;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,11 +1,9 @@
-using TalraRia.Localization;
-using TalraRia.UI.Set;
-using TalraRia.UI.UIAnim;
-using TalraRia.Extensions;
-using TalraRia.Plugins;
+using MfUnity.Localization;
+using MfUnity.UI.Set;
+using MfUnity.UI.UIAnim;
+using MfUnity.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
-using TalraRia.Utils;
 using System;
 using System.Text;
 

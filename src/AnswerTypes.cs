@@ -1,4 +1,4 @@
-using TalraRia.Util;
+using MfUnity.Util;
 
 /// <summary>
 /// These kind of enums are directly tied to the AnswerType column of the Answer database table.

@@ -3,12 +3,10 @@ using Core.Analytics;
 using Firebase;
 using IAP;
 using Code.Plugins.MoPubPlugin;
-using Code.Game.Data;
 using UnityEngine;
 using MfUnity;
 
 using MfUnity.UI.UIAnim;
-using MfUnity.Sets;
 using UnityEngine.UI;
 using MfUnity.Localization;
 using MfUnity.Extensions;

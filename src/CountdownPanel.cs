@@ -1,4 +1,4 @@
-using TalraRia.UI.UIAnim;
+using MfUnity.UI.UIAnim;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,6 @@
 using System;
-using TalraRia.Extensions;
-using TalraRia.UI.Set;
+using MfUnity.Extensions;
+using MfUnity.UI.Set;
 using UnityEngine;
 using UnityEngine.UI;
 

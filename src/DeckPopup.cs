@@ -1,6 +1,5 @@
 using System;
-using TalraRia.Plugins;
-using TalraRia.UI.UIAnim;
+using MfUnity.UI.UIAnim;
 using UnityEngine;
 using UnityEngine.UI;
 

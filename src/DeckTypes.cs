@@ -1,4 +1,4 @@
-using TalraRia.Util;
+using MfUnity.Util;
 
 /// <summary>
 /// Deck types.

@@ -10,6 +10,7 @@ using MfUnity.Extensions;
 using MfUnity.Localization;
 using MfUnity.Util;
 using UnityEngine;
+using MfApp = MfUnity.MfApp;
 
 public class GameInstance : FirebaseClassObject
 {
@@ -281,7 +282,7 @@ public class GameInstance : FirebaseClassObject
         if (!this.PlayersProfileCache.TryGetValue(playerId, out player))
         {
             // NOTE: We don't want to display the pictures of these players.
-            player = PlayerProfileInstance.CreateTempAndFetchData(playerId, kPlayerPictureFakeSet, isLightWeight: true);
+            player = PlayerProfileInstance.CreateTempAndFetchData(playerId, kPlayerPictureFakeSet, preloadImages: false);
             this.PlayersProfileCache[playerId] = player;
         }
 
@@ -293,7 +294,7 @@ public class GameInstance : FirebaseClassObject
     {
         base.OnListenerError(error);
 
-        MfLog.Error(LC.Firebase, "GameInstance Listener error: {0}", error.Info);
+        MfLog.Error(LC.firebase, "GameInstance Listener error: {0}", error.Info);
         error.BodyMessage = Loc.Get("general_error");
     }
 
@@ -349,7 +350,7 @@ public class GameInstance : FirebaseClassObject
         {
             // Range(0, n) gives 0 to n-1, so adding 1 yields an answer number from 1 to
             // NumberOfEllenAnswers.
-            dummyGameInst.GameRound.EllenAnswerNumberFirebase.SetDummyValue(UnityEngine.Random.Range(0, this.DeckTemplateForNextRound.NumberOfEllenAnswers) + 1);
+            dummyGameInst.GameRound.NorsavanAnswerNumberFirebase.SetDummyValue(UnityEngine.Random.Range(0, this.DeckTemplateForNextRound.NumberOfEllenAnswers) + 1);
         }
 
         // Update the scores for the next round.

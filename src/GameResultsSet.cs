@@ -7,8 +7,6 @@ using Code.Plugins.MoPubPlugin;
 using UnityEngine;
 using MfUnity;
 using MfUnity.UI.UIAnim;
-using MfUnity.Sets;
-using Code.Game.Audio;
 using MfUnity.Localization;
 using MfUnity.Extensions;
 

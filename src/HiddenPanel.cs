@@ -1,8 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using TalraRia.UI.UIAnim;
-using TalraRia.UI.OptionsMenu;
+using MfUnity.UI.UIAnim;
 using System;
 
 /// <summary>

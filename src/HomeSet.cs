@@ -7,8 +7,6 @@ using Code.Plugins.MoPubPlugin;
 using UnityEngine;
 using MfUnity;
 
-using MfUnity.Sets;
-using Code.Game.Data;
 using UnityEngine.UI;
 using MfUnity.Localization;
 using MfUnity.Extensions;

@@ -1,4 +1,4 @@
-using TalraRia.Extensions;
+using MfUnity.Extensions;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

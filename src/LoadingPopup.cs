@@ -1,4 +1,4 @@
-using TalraRia.UI.Set;
+using MfUnity.UI.Set;
 using UnityEngine;
 
 [IgnoreSetFocus]

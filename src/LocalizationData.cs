@@ -3,14 +3,12 @@ using Core.Logging;
 using Core.Native;
 using Core.Util;
 using Firebase;
-using JaltarexCommon;
 using System;
 using Game.DB.Schema;
 using MfUnity;
 using MfUnity.Extensions;
 using MfUnity.Localization;
 using MfUnity.StaticData;
-using MfUnity.ThirdParty.NewRelic;
 using MfUnity.Util;
 using SQLite4Unity3d;
 

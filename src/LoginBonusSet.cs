@@ -1,11 +1,11 @@
-using TalraRia.Extensions;
-using TalraRia.Localization;
-using TalraRia.Plugins;
-using TalraRia.UI.Set;
-using TalraRia.UI.UIAnim;
+using MfUnity.Extensions;
+using MfUnity.Localization;
+using MfUnity.UI.Set;
+using MfUnity.UI.UIAnim;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
+using Loot = Game.Services.Data.Loot;
 
 /// <summary>
 /// Daily bonus screen; back is disabled, and it closes itself once the bonus can no longer be

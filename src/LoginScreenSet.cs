@@ -1,6 +1,6 @@
 using System;
 using System.Diagnostics;
-using Code.Core.Network;
+using Game.Network;
 using Code.Game.Networking;
 using Core;
 using Core.Analytics;
@@ -9,7 +9,6 @@ using Core.Logging;
 using Core.Native;
 using Firebase;
 using MfUnity;
-using MfUnity.App;
 using MfUnity.Extensions;
 using MfUnity.Localization;
 using MfUnity.ThirdParty.Fabric;

@@ -1,4 +1,4 @@
-using TalraRia.Util;
+using MfUnity.Util;
 /// <summary>
 /// Loot types.
 /// Take extra care when making changes to make sure they match with the database.

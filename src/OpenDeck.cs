@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using Prime31;
 using MfUnity.Localization;
 using MfUnity.Extensions;
-using MfUnity.Components;
 using Core.Analytics;
 
 
@@ -153,7 +152,7 @@ public class OpenDeck : PopupContent
         }
         else
         {
-            var prevAskNorsavan = Player.GameInstance.AskNorsavanOnForNextRound;
+            var prevAskNorsavan = Player.GameInstance.AskEllenOnForNextRound;
             //show warning & do nothing if ask Norsavan is on but player selected a pack w/o it, and there are fewer than the minimum players in the game
             if (prevAskNorsavan == true
                 && this.Deck.AskNorsavan == false
@@ -178,7 +177,7 @@ public class OpenDeck : PopupContent
                 Player.GameInstance.GetPlayerByState(PlayerGameStates.Active).Count.ToString(),
                 Player.GameInstance.MaxRounds.ToString(),
                 Player.GameInstance.CurrentRoundNumber.ToString(),
-                Player.GameInstance.AskNorsavanOnForNextRound.ToString(),
+                Player.GameInstance.AskEllenOnForNextRound.ToString(),
                 prevDeckName             
                 );
         }

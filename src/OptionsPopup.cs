@@ -1,4 +1,3 @@
-using MfUnity.App;
 using MfUnity.Extensions;
 using MfUnity.Localization;
 using MfUnity.UI.UIAnim;
@@ -283,7 +282,7 @@ public class OptionsPopup : Popup
                         Player.GameInstance.GetPlayerByState(PlayerGameStates.Active).Count.ToString(),
                         Player.GameInstance.MaxRounds.ToString(),
                         Player.GameInstance.CurrentRoundNumber.ToString(),
-                        Player.GameInstance.AskNorsavanOnForNextRound.ToString(),
+                        Player.GameInstance.AskEllenOnForNextRound.ToString(),
                         playerId
                         );
     }
@@ -310,7 +309,7 @@ public class OptionsPopup : Popup
             Player.GameInstance.GetPlayerByState(PlayerGameStates.Active).Count.ToString(),
             Player.GameInstance.MaxRounds.ToString(),
             Player.GameInstance.CurrentRoundNumber.ToString(),
-            Player.GameInstance.AskNorsavanOnForNextRound.ToString()
+            Player.GameInstance.AskEllenOnForNextRound.ToString()
         );
 
             Player.GameInstance.LeaveGame();

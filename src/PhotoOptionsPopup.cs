@@ -3,7 +3,6 @@ using System.Diagnostics;
 using Amazon;
 using Amazon.S3;
 using Amazon.S3.Model;
-using MfUnity.App;
 using MfUnity.Extensions;
 using MfUnity.ThirdParty.MfAmazon;
 using MfUnity.ThirdParty.MfPrime31;
@@ -12,6 +11,7 @@ using UnityEngine;
 using System.Collections;
 using MfThirdPart.wikiunity3d;
 using System.IO;
+using MfApp = MfUnity.MfApp;
 
 public class PhotoOptionsPopup : Popup
 {

@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
-using Code.Game.Settings;
 using Core.Diagnostics;
 using Core.Logging;
-using MfUnity.App;
 using MfUnity.Extensions;
 using MfUnity.UI;
 using UnityEngine;

@@ -1,5 +1,5 @@
 using UnityEngine;
-using TalraRia.Util;
+using MfUnity.Util;
 
 /// <summary>
 /// States of a player within a game.
@@ -19,5 +19,7 @@ public enum PlayerGameStates
 	[DBString("kicked_out")]
 	KickedOut,
 	[DBString("quit")]
-	Quit
+	Quit,
+	[DBString("waiting")]
+	Waiting
 }

@@ -1,7 +1,6 @@
-using TalraRia.Extensions;
-using TalraRia.UI.Set;
-using TalraRia.UI.UIAnim;
-using TalraRia.Utils;
+using MfUnity.Extensions;
+using MfUnity.UI.Set;
+using MfUnity.UI.UIAnim;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
@@ -64,14 +63,14 @@ public class PlayerItem : MonoBehaviour {
 
     public void SetScore(long score, long total) {
         if (ScoreText) {
-            ScoreText.text = "+" + TalraRia.Localization.Loc.Format(score);
+            ScoreText.text = "+" + MfUnity.Localization.Loc.Format(score);
         }
         if (TotalText) {
-            TotalText.text = TalraRia.Localization.Loc.Format(total);
+            TotalText.text = MfUnity.Localization.Loc.Format(total);
         }
         if (SumText) {
             // Shows the total after adding this round's score.
-            SumText.text = TalraRia.Localization.Loc.Format(total + score);
+            SumText.text = MfUnity.Localization.Loc.Format(total + score);
         }
     }
 

@@ -5,14 +5,10 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using MfUnity;
-using MfUnity.Authentication;
 using MfUnity.Extensions;
-using MfUnity.Google;
 using MfUnity.Localization;
-using MfUnity.Logging;
 using MfUnity.StaticData;
 using MfUnity.Util;
-using MfUnity.Util.MfDebugging;
 
 
 
@@ -24,7 +20,6 @@ using IAP.Events;
 using IAP.Imp;
 using Loc = MfUnity.Localization.Loc;
 using MfApp = MfUnity.MfApp;
-using Code.Game.ThirdParty.AWS;
 using Code.Game.Networking;
 
 

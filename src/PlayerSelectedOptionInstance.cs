@@ -3,7 +3,6 @@ using UnityEngine;
 using MfUnity;
 using MfUnity.Extensions;
 using MfUnity.Localization;
-using MfUnity.Logging;
 using MfUnity.Util;
 
 using Game;

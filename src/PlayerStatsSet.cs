@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using MfUnity;
-using MfUnity.App;
 using MfUnity.Extensions;
 using MfUnity.Localization;
 using MfUnity.UI;

@@ -1,13 +1,6 @@
 using System.Collections.Generic;
-using TalraRia.App;
-using TalraRia.Data.DB;
-using TalraRia.Extensions;
-using TalraRia.UI.UIAnim;
-using TalraRia.UI.Utility.Tween;
-using JaltarexCommon.Src;
-using PsychGames.Data;
-using PsychGames.Model.Scriptable;
-using PsychGames.OptionsPopupSet.OptionsElements;
+using MfUnity.Extensions;
+using MfUnity.UI.UIAnim;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -145,7 +138,7 @@ public class QuestionAnswerSet : Set
 	{
 		if (Player.GameInstance == null)
 		{
-			GameInstance.ReturnToHomeSet(TalraRia.Localization.Loc.Get("popup_ui__game_ended"));
+			GameInstance.ReturnToHomeSet(MfUnity.Localization.Loc.Get("popup_ui__game_ended"));
 			return;
 		}
 		// The version is recorded before validation, so an invalid state isn't retried until the
@@ -246,7 +239,7 @@ public class QuestionAnswerSet : Set
 		InputFieldPrompt.text = deckTemplate.GetLocalizedPrompt(selectedPlayerForRound);
 		// The player the question is about is told to pick the best answer instead of the truth.
 		bool flag = selectedPlayerForRound != null && selectedPlayerForRound.PlayerId == Player.PlayerID;
-		AnswerPromptText.text = ((!flag) ? TalraRia.Localization.Loc.Get("in_play_ui__answer_prompt") : TalraRia.Localization.Loc.Get("in_play_ui__pick_best"));
+		AnswerPromptText.text = ((!flag) ? MfUnity.Localization.Loc.Get("in_play_ui__answer_prompt") : MfUnity.Localization.Loc.Get("in_play_ui__pick_best"));
 	}
 
 	private void ShowOptions()
@@ -356,7 +349,7 @@ public class QuestionAnswerSet : Set
 	public void OnAnswerValueChanged()
 	{
 		// Shows the characters remaining, characterLimit minus the current length.
-		InputCountText.text = TalraRia.Localization.Loc.Format(InputField.characterLimit - InputField.text.Length);
+		InputCountText.text = MfUnity.Localization.Loc.Format(InputField.characterLimit - InputField.text.Length);
 		// The submit blocker stays up while the field is empty.
 		DisabledPanel.SetActive(InputField.text.Length == 0);
 	}
@@ -367,7 +360,7 @@ public class QuestionAnswerSet : Set
 		{
 			PsychAudio.Inst.PlayOnce("ShortcutsDown");
 			Player.GameInstance.GameRound.AddPlayerEnteredOption(InputField.text);
-			Core.Analytics.PsychAnalytics.TrackAnswerSet(Player.GameInstance.DeckTemplateForNextRound.RowName, Player.GameInstance.DeckTemplateForNextRound.IsUnlocked.ToString(), Player.GameInstance.HostId, Player.GameInstance.StartTime.ToString(), Player.GameInstance.GetPlayerByState(PlayerGameStates.Active).Count.ToString(), Player.GameInstance.MaxRounds.ToString(), Player.GameInstance.CurrentRoundNumber.ToString(), Player.GameInstance.AskNorsavanOnForNextRound.ToString());
+			Core.Analytics.PsychAnalytics.TrackAnswerSet(Player.GameInstance.DeckTemplateForNextRound.RowName, Player.GameInstance.DeckTemplateForNextRound.IsUnlocked.ToString(), Player.GameInstance.HostId, Player.GameInstance.StartTime.ToString(), Player.GameInstance.GetPlayerByState(PlayerGameStates.Active).Count.ToString(), Player.GameInstance.MaxRounds.ToString(), Player.GameInstance.CurrentRoundNumber.ToString(), Player.GameInstance.AskEllenOnForNextRound.ToString());
 		}
 	}
 
@@ -378,13 +371,13 @@ public class QuestionAnswerSet : Set
 		{
 			Manager.OpenSet<WarningPopup>(delegate(WarningPopup set)
 			{
-				set.Ok(TalraRia.Localization.Loc.Get("in_play_ui__own_answer_body"));
+				set.Ok(MfUnity.Localization.Loc.Get("in_play_ui__own_answer_body"));
 			});
 			return;
 		}
 		PsychAudio.Inst.PlayOnce("CorrectChime");
 		Player.GameInstance.GameRound.SelectOption(answerItem.AnswerOption);
-		Core.Analytics.PsychAnalytics.TrackAnswerSelected(Player.GameInstance.DeckTemplateForNextRound.RowName, Player.GameInstance.DeckTemplateForNextRound.IsUnlocked.ToString(), Player.GameInstance.HostId, Player.GameInstance.StartTime.ToString(), Player.GameInstance.GetPlayerByState(PlayerGameStates.Active).Count.ToString(), Player.GameInstance.MaxRounds.ToString(), Player.GameInstance.CurrentRoundNumber.ToString(), Player.GameInstance.AskNorsavanOnForNextRound.ToString());
+		Core.Analytics.PsychAnalytics.TrackAnswerSelected(Player.GameInstance.DeckTemplateForNextRound.RowName, Player.GameInstance.DeckTemplateForNextRound.IsUnlocked.ToString(), Player.GameInstance.HostId, Player.GameInstance.StartTime.ToString(), Player.GameInstance.GetPlayerByState(PlayerGameStates.Active).Count.ToString(), Player.GameInstance.MaxRounds.ToString(), Player.GameInstance.CurrentRoundNumber.ToString(), Player.GameInstance.AskEllenOnForNextRound.ToString());
 	}
 
 	public void OnOptionsClicked()

@@ -1,8 +1,8 @@
 using UnityEngine;
 using System;
 
-using TalraRia.Localization;
-using TalraRia.UI.UIAnim;
+using MfUnity.Localization;
+using MfUnity.UI.UIAnim;
 
 using Code.Game.Networking;
 using Core.Analytics;

@@ -1,9 +1,5 @@
 using System.Collections.Generic;
 using Core.Diagnostics;
-using TalraRia.Data.DB;
-using PsychGames.Data;
-using PsychGames.Model.Scriptable;
-using PsychGames.OptionsPopupSet.OptionsElements;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -33,7 +29,7 @@ public class RoundEndSet : Set
 		base.Update();
 		if (Player.GameInstance == null)
 		{
-			GameInstance.ReturnToHomeSet(TalraRia.Localization.Loc.Get("popup_ui__game_ended"));
+			GameInstance.ReturnToHomeSet(MfUnity.Localization.Loc.Get("popup_ui__game_ended"));
 			return;
 		}
 		if (WaitForPlayerVersion != null)
@@ -64,7 +60,7 @@ public class RoundEndSet : Set
 	{
 		if (Player.GameInstance == null)
 		{
-			GameInstance.ReturnToHomeSet(TalraRia.Localization.Loc.Get("popup_ui__game_ended"));
+			GameInstance.ReturnToHomeSet(MfUnity.Localization.Loc.Get("popup_ui__game_ended"));
 			return;
 		}
 		// At game end the instance is frozen once, so the results stop changing under this screen.
@@ -110,7 +106,7 @@ public class RoundEndSet : Set
 		{
 			PlayerProfileInstance norsavanProfile = PlayerProfileInstance.GetNorsavanProfile();
 			PsychedImage.SetSprite(norsavanProfile.GetPsychFaceSprite());
-			PsychedText.text = TalraRia.Localization.Loc.Get("score_ui__player_psych", norsavanProfile.Name);
+			PsychedText.text = MfUnity.Localization.Loc.Get("score_ui__player_psych", norsavanProfile.Name);
 			WaitForPlayerVersion = null;
 			ShowContent(PsychedWithImagePanel);
 			break;
@@ -133,7 +129,7 @@ public class RoundEndSet : Set
 			PlayerProfileInstance playerProfile = Player.GameInstance.GetPlayerProfile(current.Key);
 			if (playerProfile != null)
 			{
-				PsychedText.text = TalraRia.Localization.Loc.Get("score_ui__player_psych", playerProfile.Name);
+				PsychedText.text = MfUnity.Localization.Loc.Get("score_ui__player_psych", playerProfile.Name);
 				PsychedImage.SetSprite(playerProfile.GetPsychFaceSprite());
 				return;
 			}

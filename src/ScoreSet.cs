@@ -196,7 +196,7 @@ public class ScoreSet : Set
                 bool isCorrect = option.AnswerType == AnswerTypes.CorrectAnswer ||
                         (selectedPlayer != null && option.AnswerKey == selectedPlayer.PlayerId);
                 answerItem.SetCorrect(isCorrect);
-                answerItem.SetEllen(option.AnswerType == AnswerTypes.Ellen);
+                answerItem.SetNorsavan(option.AnswerType == AnswerTypes.Norsavan);
                 answerItem.gameObject.SetActive(true);
             }
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
-using TalraRia.UI.UIAnim;
-using TalraRia.Localization;
+using MfUnity.UI.UIAnim;
+using MfUnity.Localization;
 using Core.Diagnostics;
 using Core.Logging;
 

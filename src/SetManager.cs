@@ -3,15 +3,14 @@ using UnityEngine.SceneManagement;
 using System.Collections.Generic;
 using System;
 
-using TalraRia.Extensions;
+using MfUnity.Extensions;
 using Core.Diagnostics;
 #if UNITY_EDITOR
-using TalraRia.Editor;
+using MfUnity.Editor;
 #endif
 
-using TalraRia.UI.Set;
-using TalraRia.App;
-using TalraRia.Util;
+using MfUnity.UI.Set;
+using MfUnity.Util;
 
 public class InputBlockerEmpty : IInputBlocker
 {
@@ -157,7 +156,7 @@ public class PsychSetManager : SetManager
 	}
 }
 
-public class Set : TalraRia.UI.Set.Set
+public class Set : MfUnity.UI.Set.Set
 {
 	public override bool multiTouchEnabled
 	{

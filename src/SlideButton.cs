@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using TalraRia.Extensions;
+using MfUnity.Extensions;
 
 /// <summary>
 /// Simple wrapper that toggles visibility on a child image and sets the onclick behavior.

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using TalraRia.UI;
+using MfUnity.UI;
 
 public class SubmitButton : Selectable
 {

@@ -1,8 +1,8 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using TalraRia.Extensions;
-using TalraRia.UI.UIAnim;
+using MfUnity.Extensions;
+using MfUnity.UI.UIAnim;
 using Core.Diagnostics;
 using Core.Logging;
 

@@ -1,9 +1,9 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using TalraRia.Extensions;
-using TalraRia.UI.UIAnim;
-using TalraRia.Localization;
+using MfUnity.Extensions;
+using MfUnity.UI.UIAnim;
+using MfUnity.Localization;
 
 /// <summary>
 /// Prompts the user for confirmation.

@@ -1,4 +1,3 @@
-using I2.Loc;
 
 namespace LocKeys
 {

@@ -1,5 +1,3 @@
-using Content.LocalizeText;
-using GameConfigs;
 using JetBrains.Annotations;
 
 namespace LocKeys

@@ -1,5 +1,5 @@
 using UnityEngine;
-using TalraRia.Util;
+using MfUnity.Util;
 namespace Code.Onboarding
 {
 	/// <summary>

@@ -1,12 +1,12 @@
 using UnityEngine;
-using TalraRia.UI.UIAnim;
+using MfUnity.UI.UIAnim;
 namespace Code.UI
 {
 	/// <summary>
 	/// Used to play effects attached to UI objects, like a UI anim.
 	/// This hides details we don't want the UI people dealing with.
 	/// </summary>
-	public class UIAnim : TalraRia.UI.UIAnim.UIAnim
+	public class UIAnim : MfUnity.UI.UIAnim.UIAnim
 	{
 		protected override void CreateEffectForUIAndAttachToParent (UIAnimItem obj)
 		{

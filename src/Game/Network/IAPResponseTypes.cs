@@ -1,4 +1,4 @@
-using TalraRia.Util;
+using MfUnity.Util;
 
 namespace Game.Network
 {

@@ -1,4 +1,4 @@
-using TalraRia.Util;
+using MfUnity.Util;
 namespace Code.Game.Networking
 {
 	/// <summary>

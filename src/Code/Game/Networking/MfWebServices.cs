@@ -10,7 +10,6 @@ using Firebase.Network.DotNetHTTP;
 using MfUnity;
 using MfUnity.Extensions;
 using MfUnity.ThirdParty.Fabric;
-using MfUnity.ThirdParty.NewRelic;
 using UnityEngine;
 
 namespace Code.Game.Networking
