@@ -576,7 +576,7 @@ public class GameInstance : FirebaseClassObject
     /// Patches only this player's entry in the Players node, so other players' states written at
     /// the same time are kept.
     /// </summary>
-    private void SetPlayerState(string nameForLogging, string playerId, PlayerGameStates newState, Action onSuccess = null, Action<NetworkError> onError = null)
+    public void SetPlayerState(string nameForLogging, string playerId, PlayerGameStates newState, Action onSuccess = null, Action<NetworkError> onError = null)
     {
         FirebaseSingleValueDictionary<string> dummyPlayers = GameInstance.CreateDummyObject<FirebaseSingleValueDictionary<string>>();
         dummyPlayers.AddDummyValue(playerId, GameInstance.PlayerGameStatesMap[newState]);

@@ -1,6 +1,6 @@
 // Stand-in for the game engine: assets and rendering components that keep state only (Material,
-// Shader ids, Sprite, Texture2D decoding and encoding real images through ImageSharp, Camera,
-// Canvas, CanvasGroup). Nothing is drawn.
+// Shader ids, Sprite, audio that writes each play to the log, Texture2D decoding and encoding real
+// images through ImageSharp, Camera, Canvas, CanvasGroup). Nothing is drawn.
 using System.Collections.Generic;
 using System.IO;
 using SixLabors.ImageSharp;
@@ -154,6 +154,24 @@ namespace UnityEngine
 		private static byte ToByte(float f)
 		{
 			return (byte)System.Math.Round(Mathf.Clamp01(f) * 255f);
+		}
+	}
+
+	public sealed class AudioClip : Object
+	{
+		/// <summary>A blank clip, where the project lacks the sound.</summary>
+		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+		{
+			return new AudioClip { name = name };
+		}
+	}
+
+	/// <summary>Writes each play to the log.</summary>
+	public sealed class AudioSource : Behaviour
+	{
+		public void PlayOneShot(AudioClip clip, float volumeScale)
+		{
+			Debug.Log("Audio: " + clip.name + " at volume " + volumeScale);
 		}
 	}
 

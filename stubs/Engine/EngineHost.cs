@@ -102,6 +102,17 @@ namespace UnityEngine
 			while (MainThreadQueue.TryDequeue(out ignored)) { }
 		}
 
+		/// <summary>The phone pausing (true) or resuming (false) the app: OnApplicationPause on every behaviour.</summary>
+		public static void ApplicationPause(bool paused)
+		{
+			foreach (MonoBehaviour b in new List<MonoBehaviour>(Behaviours))
+			{
+				MethodInfo method = FindMessage(b.GetType(), "OnApplicationPause", typeof(bool));
+				if (method != null && !b.IsDestroyed)
+					Guard(() => method.Invoke(b, new object[] { paused }));
+			}
+		}
+
 		private static bool Runs(MonoBehaviour b)
 		{
 			return !b.IsDestroyed && b.isActiveAndEnabled && !DestroyQueue.Contains(b.gameObject);
@@ -226,15 +237,15 @@ namespace UnityEngine
 			Guard(() => method.Invoke(target, null));
 		}
 
-		private static MethodInfo FindMessage(Type type, string message)
+		private static MethodInfo FindMessage(Type type, string message, params Type[] parameters)
 		{
-			string key = type.FullName + ":" + message;
+			string key = type.FullName + ":" + message + parameters.Length;
 			MethodInfo method;
 			if (Messages.TryGetValue(key, out method))
 				return method;
 			for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
 			{
-				method = t.GetMethod(message, BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+				method = t.GetMethod(message, BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, parameters, null);
 				if (method != null)
 					break;
 			}

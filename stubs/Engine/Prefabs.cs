@@ -1,5 +1,6 @@
 // Stand-in for the game engine: Resources and prefabs. A prefab is Resources/<path>.json in the build
-// output, naming the component type of its root and, where needed, array sizes and plain values:
+// output, naming the component type of its root (none for a plain object) and, where needed, array
+// sizes and plain values:
 //   { "component": "HomeSet", "arrays": { "InfoButtonAnchors": 4 }, "values": { "Duration": 0.5 } }
 // Instantiate builds a fresh GameObject with that component and fills its serialized fields of engine
 // object types with child GameObjects named after the field (Field[0]... for arrays), recursively
@@ -40,7 +41,8 @@ namespace UnityEngine
 						PrefabSpec spec = new PrefabSpec();
 						JsonElement root = doc.RootElement;
 						JsonElement e;
-						spec.Component = root.GetProperty("component").GetString();
+						if (root.TryGetProperty("component", out e))
+							spec.Component = e.GetString();
 						if (root.TryGetProperty("arrays", out e))
 						{
 							foreach (JsonProperty p in e.EnumerateObject())
@@ -73,8 +75,8 @@ namespace UnityEngine
 			EngineHost.BeginDeferredAwake();
 			try
 			{
-				Component root = go.AddComponent(FindType(spec.Component));
-				Fill(root, spec, "", 0);
+				if (spec.Component != null)
+					Fill(go.AddComponent(FindType(spec.Component)), spec, "", 0);
 			}
 			finally
 			{

@@ -71,7 +71,9 @@ namespace GameServer
 				string path = Uri.UnescapeDataString(request.Url.AbsolutePath);
 				byte[] body = ReadBody(request);
 				Reply reply;
-				if (path.EndsWith(".json", StringComparison.Ordinal))
+				if (path == "/")
+					reply = Reply.Json(200, "ok");
+				else if (path.EndsWith(".json", StringComparison.Ordinal))
 					reply = HandleDatabase(request.HttpMethod, path.Substring(0, path.Length - ".json".Length), request.QueryString["auth"], body);
 				else if (request.HttpMethod == "POST" && path == "/auth/signIn")
 					reply = SignIn(JsonNode.Parse(body));
