@@ -143,6 +143,19 @@ namespace UnityEngine
 			return found.ToArray();
 		}
 
+		/// <summary>Active ones only, this object first, then its children in order.</summary>
+		public T[] GetComponentsInChildren<T>() where T : class
+		{
+			List<T> found = new List<T>();
+			if (activeInHierarchy)
+			{
+				found.AddRange(GetComponents<T>());
+				foreach (Transform child in transform.Children)
+					found.AddRange(child.gameObject.GetComponentsInChildren<T>());
+			}
+			return found.ToArray();
+		}
+
 		public T AddComponent<T>() where T : Component
 		{
 			return (T)AddComponent(typeof(T));
@@ -177,6 +190,11 @@ namespace UnityEngine
 		public Component GetComponent(Type type)
 		{
 			return gameObject.GetComponent(type);
+		}
+
+		public T[] GetComponentsInChildren<T>() where T : class
+		{
+			return gameObject.GetComponentsInChildren<T>();
 		}
 	}
 

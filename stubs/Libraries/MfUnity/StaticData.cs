@@ -6,8 +6,10 @@ using System.Collections.Generic;
 using System.Formats.Tar;
 using System.IO;
 using System.IO.Compression;
+using System.Net;
 using System.Net.Http;
 using System.Text.Json;
+using Firebase;
 using SQLite4Unity3d;
 using UnityEngine;
 
@@ -95,12 +97,16 @@ namespace MfUnity.StaticData
 			{
 				byte[] body = null;
 				string failure = null;
+				HttpStatusCode status = HttpStatusCode.ServiceUnavailable;
 				try
 				{
 					HttpResponseMessage response = task.Result;
 					body = response.Content.ReadAsByteArrayAsync().Result;
 					if (!response.IsSuccessStatusCode)
+					{
 						failure = (int)response.StatusCode + " " + response.ReasonPhrase;
+						status = response.StatusCode;
+					}
 				}
 				catch (Exception e)
 				{
@@ -112,9 +118,16 @@ namespace MfUnity.StaticData
 						return;
 					SyncInProgress = false;
 					if (failure == null)
+					{
 						failure = Unpack(body, version, onOutOfSpace);
-					if (failure != null)
-						onFailed(failure);
+						status = HttpStatusCode.UnprocessableEntity;
+					}
+					if (failure == null)
+						return;
+					onFailed(failure);
+					// The failed download is also a failed request, reported as unhandled unless the
+					// game's handling consumes it.
+					NetworkError.CreateAndCall("StaticDataSync", url + ": " + failure, status, error => error.BodyMessage = "Static data download failed: " + failure);
 				});
 			});
 		}
