@@ -93,7 +93,7 @@ namespace Tests
 		{
 			EngineHost.RunFrame(0.05f);
 			Thread.Sleep(2);
-			Assert.Empty(EngineHost.Exceptions);
+			Assert.True(EngineHost.Exceptions.Count == 0, string.Join("\n", EngineHost.Exceptions));
 		}
 
 		public void Dispose()

@@ -6,6 +6,7 @@ using System.Collections;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Threading;
 
 namespace UnityEngine
 {
@@ -36,10 +37,19 @@ namespace UnityEngine
 		/// <summary>Exceptions thrown by scripts; the engine logs them and goes on.</summary>
 		public static readonly List<Exception> Exceptions = new List<Exception>();
 
-		/// <summary>Queues an action for the start of the next frame; safe from any thread.</summary>
+		private static int Generation;
+		private static readonly AsyncLocal<int> StartedIn = new AsyncLocal<int>();
+
+		/// <summary>Queues an action for the start of the next frame; safe from any thread. An action
+		/// from work started before the last Reset is dropped, as a restart of the app drops it.</summary>
 		public static void Post(Action action)
 		{
-			MainThreadQueue.Enqueue(action);
+			int startedIn = StartedIn.Value;
+			MainThreadQueue.Enqueue(() =>
+			{
+				if (startedIn == Generation)
+					action();
+			});
 		}
 
 		/// <summary>Runs one frame of deltaTime seconds.</summary>
@@ -98,6 +108,7 @@ namespace UnityEngine
 			Coroutines.Clear();
 			DestroyQueue.Clear();
 			Exceptions.Clear();
+			StartedIn.Value = ++Generation;
 			Action ignored;
 			while (MainThreadQueue.TryDequeue(out ignored)) { }
 		}

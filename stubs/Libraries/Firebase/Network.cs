@@ -158,6 +158,8 @@ namespace Firebase
 			OnAuthError = onAuthError;
 			OnUnhandledError = onUnhandledNetworkError;
 			NeedsSignIn = true;
+			SigningIn = false;
+			Polling.Clear();
 			EnsurePump();
 		}
 
