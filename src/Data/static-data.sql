@@ -96,6 +96,7 @@ INSERT INTO Localization (RowName, Text) VALUES
 	('score_ui__your_answer_nobody', 'Nobody picked your answer.'),
 	('score_ui__your_answer_plural', '{0} players picked your answer.'),
 	('score_ui__your_answer_single', '{0} player picked your answer.'),
+	('host_game_ui__number_rounds', '{0} rounds'),
 	('name__name_prompt', 'name__name_prompt ({0})');
 
 -- The questions of the names-player deck are formatted with the selected player's name.

@@ -174,23 +174,34 @@ namespace Firebase
 			return string.IsNullOrEmpty(path) ? child : path.TrimEnd('/') + "/" + child;
 		}
 
-		/// <summary>One PATCH at the target's path with what is set on the dummy.</summary>
+		/// <summary>One PATCH at the target's path with what is set on the dummy. Once the server has it,
+		/// the target takes the write too, before onSuccess, as the database's client keeps its data.</summary>
 		public static void Patch(string nameForLogging, CoreFirebaseObject target, CoreFirebaseObject patchData, Action onSuccess, Action<NetworkError> onError)
 		{
 			Dictionary<string, object> body = new Dictionary<string, object>();
 			patchData.WritePatch(string.Empty, body);
-			Send(nameForLogging, HTTP.VerbTypes.PATCH, target.PathWithName, fastJSON.JSON.Instance.ToJSON(body, null), text => onSuccess.SafeInvoke(), onError);
+			Write(nameForLogging, HTTP.VerbTypes.PATCH, target, body, () => CoreFirebaseObject.WithPatch(target.Data(), body), onSuccess, onError);
 		}
 
 		/// <summary>PUTs the dummy's value at the target's path.</summary>
 		public static void OverrideData(string nameForLogging, CoreFirebaseObject target, CoreFirebaseObject newData, Action onSuccess, Action<NetworkError> onError)
 		{
-			Send(nameForLogging, HTTP.VerbTypes.PUT, target.PathWithName, fastJSON.JSON.Instance.ToJSON(newData.Data(), null), text => onSuccess.SafeInvoke(), onError);
+			object data = newData.Data();
+			Write(nameForLogging, HTTP.VerbTypes.PUT, target, data, () => data, onSuccess, onError);
 		}
 
 		public static void RemoveData(string nameForLogging, CoreFirebaseObject target, Action onSuccess, Action<NetworkError> onError)
 		{
-			Send(nameForLogging, HTTP.VerbTypes.DELETE, target.PathWithName, null, text => onSuccess.SafeInvoke(), onError);
+			Write(nameForLogging, HTTP.VerbTypes.DELETE, target, null, () => null, onSuccess, onError);
+		}
+
+		private static void Write(string nameForLogging, HTTP.VerbTypes verb, CoreFirebaseObject target, object body, Func<object> written, Action onSuccess, Action<NetworkError> onError)
+		{
+			Send(nameForLogging, verb, target.PathWithName, body == null ? null : fastJSON.JSON.Instance.ToJSON(body, null), text =>
+			{
+				target.TakeLocalWrite(written());
+				onSuccess.SafeInvoke();
+			}, onError);
 		}
 
 		/// <summary>GETs the path and hands on the parsed JSON (null where there is no data).</summary>
@@ -285,10 +296,12 @@ namespace Firebase
 						continue;
 					Listeners[obj] = Time.time + kListenerPeriod;
 					Polling.Add(obj);
+					int writes = obj.LocalWrites;
 					Get("Listener " + obj.PathWithName, obj.PathWithName, data =>
 					{
 						Polling.Remove(obj);
-						if (Listeners.ContainsKey(obj))
+						// Data read before a write of this client's is older than what it holds.
+						if (Listeners.ContainsKey(obj) && obj.LocalWrites == writes)
 							obj.UpdateLocalData(data, CoreFirebaseObject.UpdateTypes.Changed, true);
 					}, error =>
 					{

@@ -69,8 +69,11 @@ namespace Firebase
 		/// <summary>Takes parsed JSON (null clears the node).</summary>
 		public void UpdateLocalData(object data, UpdateTypes updateType, bool isFromServer)
 		{
-			if (IsFrozen)
-				return;
+			for (CoreFirebaseObject n = this; n != null; n = n.Parent)
+			{
+				if (n.IsFrozen)
+					return;
+			}
 			List<CoreFirebaseObject> outer = ChangedInUpdate;
 			List<CoreFirebaseObject> changed = ChangedInUpdate = new List<CoreFirebaseObject>();
 			try
@@ -119,6 +122,60 @@ namespace Firebase
 					dict.TryGetValue(child.ObjectName, out childData);
 				child.ApplyData(childData, updateType);
 			}
+		}
+
+		private CoreFirebaseObject Root
+		{
+			get { return Parent == null ? this : Parent.Root; }
+		}
+
+		/// <summary>How many of this client's writes the object tree has taken.</summary>
+		internal int LocalWrites
+		{
+			get { return Root._LocalWrites; }
+		}
+
+		private int _LocalWrites;
+
+		/// <summary>Takes data that this client has written.</summary>
+		internal void TakeLocalWrite(object data)
+		{
+			Root._LocalWrites++;
+			UpdateLocalData(data, UpdateTypes.Changed, false);
+		}
+
+		/// <summary>The data with a PATCH body's keys (each a path of its own) set in it.</summary>
+		internal static object WithPatch(object data, Dictionary<string, object> body)
+		{
+			Dictionary<string, object> root = Copy(data as Dictionary<string, object>);
+			foreach (KeyValuePair<string, object> pair in body)
+			{
+				string[] parts = pair.Key.Split('/');
+				Dictionary<string, object> node = root;
+				for (int i = 0; i < parts.Length - 1; i++)
+				{
+					object next;
+					if (!node.TryGetValue(parts[i], out next) || !(next is Dictionary<string, object>))
+						node[parts[i]] = next = new Dictionary<string, object>();
+					node = (Dictionary<string, object>)next;
+				}
+				if (pair.Value == null)
+					node.Remove(parts[parts.Length - 1]);
+				else
+					node[parts[parts.Length - 1]] = pair.Value;
+			}
+			return root;
+		}
+
+		private static Dictionary<string, object> Copy(Dictionary<string, object> dict)
+		{
+			Dictionary<string, object> copy = new Dictionary<string, object>();
+			if (dict != null)
+			{
+				foreach (KeyValuePair<string, object> pair in dict)
+					copy[pair.Key] = pair.Value is Dictionary<string, object> ? Copy((Dictionary<string, object>)pair.Value) : pair.Value;
+			}
+			return copy;
 		}
 
 		internal void ApplyData(object data, UpdateTypes updateType)
