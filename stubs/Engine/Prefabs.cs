@@ -1,10 +1,12 @@
 // Stand-in for the game engine: Resources and prefabs. A prefab is Resources/<path>.json in the build
 // output, naming the component type of its root (none for a plain object) and, where needed, array
 // sizes and plain values:
-//   { "component": "HomeSet", "arrays": { "InfoButtonAnchors": 4 }, "values": { "Duration": 0.5 } }
+//   { "component": "HomeSet", "arrays": { "InfoButtonAnchors": 4 }, "values": { "Duration": 0.5 },
+//     "parents": { "Text": "Panel" } }
 // Instantiate builds a fresh GameObject with that component and fills its serialized fields of engine
 // object types with child GameObjects named after the field (Field[0]... for arrays), recursively
-// for MonoBehaviour fields. That stands in for the views that the engine's editor holds. Other assets
+// for MonoBehaviour fields; "parents" moves a field's object under another's, so that hiding a panel
+// hides what is in it. That stands in for the views that the engine's editor holds. Other assets
 // that the project lacks (sprites, materials, audio) load as null, as missing art does.
 using System;
 using System.Collections;
@@ -20,6 +22,7 @@ namespace UnityEngine
 		public string Component;
 		public Dictionary<string, int> Arrays = new Dictionary<string, int>();
 		public Dictionary<string, JsonElement> Values = new Dictionary<string, JsonElement>();
+		public Dictionary<string, string> Parents = new Dictionary<string, string>();
 	}
 
 	public sealed class Resources
@@ -53,6 +56,11 @@ namespace UnityEngine
 							foreach (JsonProperty p in e.EnumerateObject())
 								spec.Values[p.Name] = p.Value.Clone();
 						}
+						if (root.TryGetProperty("parents", out e))
+						{
+							foreach (JsonProperty p in e.EnumerateObject())
+								spec.Parents[p.Name] = p.Value.GetString();
+						}
 						prefab = new GameObject(Path.GetFileName(path), spec);
 					}
 				}
@@ -77,12 +85,24 @@ namespace UnityEngine
 			{
 				if (spec.Component != null)
 					Fill(go.AddComponent(FindType(spec.Component)), spec, "", 0);
+				foreach (KeyValuePair<string, string> parent in spec.Parents)
+					Child(go, parent.Key).transform.SetParent(Child(go, parent.Value).transform, false);
 			}
 			finally
 			{
 				EngineHost.EndDeferredAwake();
 			}
 			return go;
+		}
+
+		private static GameObject Child(GameObject root, string name)
+		{
+			foreach (Transform child in root.transform.Children)
+			{
+				if (child.gameObject.name == name)
+					return child.gameObject;
+			}
+			throw new MissingMemberException(root.name, name);
 		}
 
 		private static Type FindType(string name)
