@@ -82,7 +82,7 @@ namespace GameServer
 				else if (request.HttpMethod == "POST" && path.LastIndexOf('/') == 0)
 					reply = HandleService(path.Substring(1), JsonNode.Parse(body) as JsonObject);
 				else
-					reply = HandlePhoto(request.HttpMethod, path, body);
+					reply = HandlePhoto(request.HttpMethod, path, request.Headers["x-amz-decoded-content-length"] != null ? DecodeAwsChunked(body) : body);
 				response.StatusCode = reply.Status;
 				foreach (var header in reply.Headers)
 					response.AddHeader(header.Key, header.Value);
@@ -158,6 +158,28 @@ namespace GameServer
 			if (method == "GET" && Photos.TryGetValue(path, out photo))
 				return new Reply { Status = 200, Body = photo, ContentType = "image/jpeg" };
 			return Reply.Json(404, new JsonObject { ["error"] = "Not found" });
+		}
+
+		/// <summary>The AWS SDK streams uploads in signed chunks: "size;chunk-signature=...\r\n" then the
+		/// bytes and "\r\n", until a chunk of size 0. The stand-in keeps the bytes and ignores the signatures.</summary>
+		private static byte[] DecodeAwsChunked(byte[] body)
+		{
+			using (MemoryStream decoded = new MemoryStream())
+			{
+				int position = 0;
+				while (true)
+				{
+					int lineEnd = position;
+					while (body[lineEnd] != '\r')
+						lineEnd++;
+					int size = Convert.ToInt32(Encoding.ASCII.GetString(body, position, lineEnd - position).Split(';')[0], 16);
+					position = lineEnd + 2;
+					if (size == 0)
+						return decoded.ToArray();
+					decoded.Write(body, position, size);
+					position += size + 2;
+				}
+			}
 		}
 
 		internal sealed class Reply
