@@ -134,6 +134,8 @@ namespace Firebase
 		private static Pump ListenerPump;
 		private static readonly Dictionary<CoreFirebaseObject, float> Listeners = new Dictionary<CoreFirebaseObject, float>();
 		private static readonly HashSet<CoreFirebaseObject> Polling = new HashSet<CoreFirebaseObject>();
+		private static readonly Queue<Action> Writes = new Queue<Action>();
+		private static bool Writing;
 
 		public static string AuthID { get; private set; }
 		public static bool InitializedForGameplay { get; private set; }
@@ -158,8 +160,6 @@ namespace Firebase
 			OnAuthError = onAuthError;
 			OnUnhandledError = onUnhandledNetworkError;
 			NeedsSignIn = true;
-			SigningIn = false;
-			Polling.Clear();
 			EnsurePump();
 		}
 
@@ -195,13 +195,29 @@ namespace Firebase
 			Write(nameForLogging, HTTP.VerbTypes.DELETE, target, null, () => null, onSuccess, onError);
 		}
 
+		/// <summary>Writes go out one at a time, so that the server takes them in the order made.</summary>
 		private static void Write(string nameForLogging, HTTP.VerbTypes verb, CoreFirebaseObject target, object body, Func<object> written, Action onSuccess, Action<NetworkError> onError)
 		{
-			Send(nameForLogging, verb, target.PathWithName, body == null ? null : fastJSON.JSON.Instance.ToJSON(body, null), text =>
+			string json = body == null ? null : fastJSON.JSON.Instance.ToJSON(body, null);
+			Writes.Enqueue(() => Send(nameForLogging, verb, target.PathWithName, json, text =>
 			{
+				NextWrite();
 				target.TakeLocalWrite(written());
 				onSuccess.SafeInvoke();
-			}, onError);
+			}, error =>
+			{
+				NextWrite();
+				onError.SafeInvoke(error);
+			}));
+			if (!Writing)
+				NextWrite();
+		}
+
+		private static void NextWrite()
+		{
+			Writing = Writes.Count > 0;
+			if (Writing)
+				Writes.Dequeue()();
 		}
 
 		/// <summary>GETs the path and hands on the parsed JSON (null where there is no data).</summary>
@@ -274,10 +290,17 @@ namespace Firebase
 			Listeners.Remove(obj);
 		}
 
+		/// <summary>The pump lives as long as the engine: a new one starts with no requests in flight.</summary>
 		private static void EnsurePump()
 		{
-			if (!ListenerPump)
-				ListenerPump = new GameObject("[RESTWrapper]").AddComponent<Pump>();
+			if (ListenerPump)
+				return;
+			ListenerPump = new GameObject("[RESTWrapper]").AddComponent<Pump>();
+			SigningIn = false;
+			Writing = false;
+			Writes.Clear();
+			Polling.Clear();
+			Listeners.Clear();
 		}
 
 		/// <summary>Signs in when asked to, and polls each listened path every half second of engine time;
