@@ -338,10 +338,58 @@ namespace Firebase
 		}
 	}
 
-	/// <summary>Key to value.</summary>
-	public class FirebaseSingleValueDictionary<T> : CoreFirebaseObject, IEnumerable<KeyValuePair<string, T>>
+	/// <summary>Key to entry: what the two dictionaries share.</summary>
+	public abstract class FirebaseDictionary<T> : CoreFirebaseObject, IEnumerable<KeyValuePair<string, T>>
 	{
-		private readonly Dictionary<string, T> _Children = new Dictionary<string, T>();
+		protected readonly Dictionary<string, T> Entries = new Dictionary<string, T>();
+
+		protected FirebaseDictionary(bool isDummyObject, string pathWithName, string objectName)
+			: base(isDummyObject, pathWithName, objectName)
+		{
+		}
+
+		public int Count { get { return Entries.Count; } }
+
+		public bool ContainsKey(string key)
+		{
+			return Entries.ContainsKey(key);
+		}
+
+		public T GetOrDefault(string key)
+		{
+			T value;
+			return Entries.TryGetValue(key, out value) ? value : default(T);
+		}
+
+		public IEnumerator<KeyValuePair<string, T>> GetEnumerator()
+		{
+			return new Dictionary<string, T>(Entries).GetEnumerator();
+		}
+
+		IEnumerator IEnumerable.GetEnumerator()
+		{
+			return GetEnumerator();
+		}
+
+		/// <summary>On a dictionary of objects, the value may be a live object: its current data is written.</summary>
+		public void AddDummyValue(string key, T value)
+		{
+			Entries[key] = value;
+			HasDummyValue = true;
+		}
+
+		/// <summary>Copies every entry of the other dictionary.</summary>
+		public void AddDummyValue(FirebaseDictionary<T> other)
+		{
+			foreach (KeyValuePair<string, T> pair in other.Entries)
+				Entries[pair.Key] = pair.Value;
+			HasDummyValue = true;
+		}
+	}
+
+	/// <summary>Key to value.</summary>
+	public class FirebaseSingleValueDictionary<T> : FirebaseDictionary<T>
+	{
 		private Dictionary<string, T> FromServer = new Dictionary<string, T>();
 
 		public FirebaseSingleValueDictionary(bool isDummyObject, string pathWithName, string objectName)
@@ -349,30 +397,8 @@ namespace Firebase
 		{
 		}
 
-		public Dictionary<string, T> Children { get { return _Children; } }
-		public int Count { get { return _Children.Count; } }
-		public T this[string key] { get { return _Children[key]; } }
-
-		public bool ContainsKey(string key)
-		{
-			return _Children.ContainsKey(key);
-		}
-
-		public T GetOrDefault(string key)
-		{
-			T value;
-			return _Children.TryGetValue(key, out value) ? value : default(T);
-		}
-
-		public IEnumerator<KeyValuePair<string, T>> GetEnumerator()
-		{
-			return new Dictionary<string, T>(_Children).GetEnumerator();
-		}
-
-		IEnumerator IEnumerable.GetEnumerator()
-		{
-			return GetEnumerator();
-		}
+		public Dictionary<string, T> Children { get { return Entries; } }
+		public T this[string key] { get { return Entries[key]; } }
 
 		/// <summary>Compared with the last data from the server, so that a value set locally ahead of the
 		/// server still counts as a change when the server's data arrives.</summary>
@@ -391,9 +417,9 @@ namespace Firebase
 			if (SameEntries(incoming, FromServer))
 				return;
 			FromServer = incoming;
-			_Children.Clear();
+			Entries.Clear();
 			foreach (KeyValuePair<string, T> pair in incoming)
-				_Children[pair.Key] = pair.Value;
+				Entries[pair.Key] = pair.Value;
 			MarkChanged(this);
 		}
 
@@ -410,32 +436,18 @@ namespace Firebase
 			return true;
 		}
 
-		public void AddDummyValue(string key, T value)
-		{
-			_Children[key] = value;
-			HasDummyValue = true;
-		}
-
-		/// <summary>Copies every entry of the other dictionary.</summary>
-		public void AddDummyValue(FirebaseSingleValueDictionary<T> other)
-		{
-			foreach (KeyValuePair<string, T> pair in other._Children)
-				_Children[pair.Key] = pair.Value;
-			HasDummyValue = true;
-		}
-
 		public void SetDummyValue(Dictionary<string, T> values)
 		{
-			_Children.Clear();
+			Entries.Clear();
 			foreach (KeyValuePair<string, T> pair in values)
-				_Children[pair.Key] = pair.Value;
+				Entries[pair.Key] = pair.Value;
 			HasDummyValue = true;
 		}
 
 		internal override object Data()
 		{
 			Dictionary<string, object> dict = new Dictionary<string, object>();
-			foreach (KeyValuePair<string, T> pair in _Children)
+			foreach (KeyValuePair<string, T> pair in Entries)
 				dict[pair.Key] = pair.Value;
 			return dict.Count > 0 || IsDummyObject ? dict : null;
 		}
@@ -447,42 +459,17 @@ namespace Firebase
 				body[key] = Data();
 				return;
 			}
-			foreach (KeyValuePair<string, T> pair in _Children)
+			foreach (KeyValuePair<string, T> pair in Entries)
 				body[RESTWrapper.CombinePath(key, pair.Key)] = pair.Value;
 		}
 	}
 
 	/// <summary>Key to child object of type T, created from the data as it arrives.</summary>
-	public class FirebaseObjectDictionary<T> : CoreFirebaseObject, IEnumerable<KeyValuePair<string, T>> where T : CoreFirebaseObject
+	public class FirebaseObjectDictionary<T> : FirebaseDictionary<T> where T : CoreFirebaseObject
 	{
-		private readonly Dictionary<string, T> Items = new Dictionary<string, T>();
-
 		public FirebaseObjectDictionary(bool isDummyObject, string pathWithName, string objectName)
 			: base(isDummyObject, pathWithName, objectName)
 		{
-		}
-
-		public int Count { get { return Items.Count; } }
-
-		public bool ContainsKey(string key)
-		{
-			return Items.ContainsKey(key);
-		}
-
-		public T GetOrDefault(string key)
-		{
-			T item;
-			return Items.TryGetValue(key, out item) ? item : null;
-		}
-
-		public IEnumerator<KeyValuePair<string, T>> GetEnumerator()
-		{
-			return new Dictionary<string, T>(Items).GetEnumerator();
-		}
-
-		IEnumerator IEnumerable.GetEnumerator()
-		{
-			return GetEnumerator();
 		}
 
 		public T CreateChildObject(string key)
@@ -493,11 +480,11 @@ namespace Firebase
 		protected override void _InternalUpdateLocalData(object data, UpdateTypes updateType)
 		{
 			Dictionary<string, object> dict = data as Dictionary<string, object> ?? new Dictionary<string, object>();
-			foreach (string key in new List<string>(Items.Keys))
+			foreach (string key in new List<string>(Entries.Keys))
 			{
 				if (!dict.ContainsKey(key) || dict[key] == null)
 				{
-					Items.Remove(key);
+					Entries.Remove(key);
 					MarkChanged(this);
 				}
 			}
@@ -506,39 +493,19 @@ namespace Firebase
 				if (pair.Value == null)
 					continue;
 				T item;
-				if (!Items.TryGetValue(pair.Key, out item))
+				if (!Entries.TryGetValue(pair.Key, out item))
 				{
-					Items[pair.Key] = item = CreateChildObject(pair.Key);
+					Entries[pair.Key] = item = CreateChildObject(pair.Key);
 					MarkChanged(this);
 				}
 				item.ApplyData(pair.Value, updateType);
 			}
 		}
 
-		/// <summary>The value may be a live object: its current data is what is written.</summary>
-		public void AddDummyValue(string key, T value)
-		{
-			Items[key] = value;
-			HasDummyValue = true;
-		}
-
-		/// <summary>Copies every entry of the other dictionary.</summary>
-		public void AddDummyValue(FirebaseObjectDictionary<T> other)
-		{
-			foreach (KeyValuePair<string, T> pair in other.Items)
-				Items[pair.Key] = pair.Value;
-			HasDummyValue = true;
-		}
-
-		internal override bool IsSet
-		{
-			get { return HasDummyValue; }
-		}
-
 		internal override object Data()
 		{
 			Dictionary<string, object> dict = new Dictionary<string, object>();
-			foreach (KeyValuePair<string, T> pair in Items)
+			foreach (KeyValuePair<string, T> pair in Entries)
 			{
 				object itemData = pair.Value.Data();
 				if (itemData != null)
@@ -554,7 +521,7 @@ namespace Firebase
 				body[key] = Data();
 				return;
 			}
-			foreach (KeyValuePair<string, T> pair in Items)
+			foreach (KeyValuePair<string, T> pair in Entries)
 			{
 				if (pair.Value.IsDummyObject)
 					pair.Value.WritePatch(RESTWrapper.CombinePath(key, pair.Key), body);
