@@ -88,7 +88,8 @@ namespace Tests
 			{
 				game.LaunchReturningPlayer();
 				MakePhoto(game);
-				OpenProfile(game).OnIconClicked();
+				ProfileSet profile = OpenProfile(game);
+				profile.OnIconClicked();
 				game.RunUntil(() => game.Top is PhotoOptionsPopup);
 
 				((PhotoOptionsPopup)game.Top).OnAlbumClicked();
@@ -102,6 +103,7 @@ namespace Tests
 				Color photo = uploaded.GetPixel(92, 92);
 				Assert.True(padding.r > 0.9f && padding.g > 0.9f && padding.b > 0.9f, "white padding above and below: " + padding);
 				Assert.True(photo.r > 0.9f && photo.g < 0.1f && photo.b < 0.1f, "the photo in the middle: " + photo);
+				game.RunUntil(() => profile.Image.sprite != null && profile.Image.sprite.texture.width == 184);
 			}
 		}
 

@@ -129,8 +129,6 @@ namespace UnityEngine
 			return Resize(width, height, TextureFormat.RGBA32, false);
 		}
 
-		public void Apply() { }
-
 		public byte[] EncodeToJPG(int quality)
 		{
 			using (Image<Rgb24> image = new Image<Rgb24>(width, height))

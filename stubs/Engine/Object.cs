@@ -77,8 +77,6 @@ namespace UnityEngine
 		internal PrefabSpec Prefab;
 		private bool _active = true;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -226,14 +224,9 @@ namespace UnityEngine
 		{
 			return EngineHost.StartCoroutine(this, routine);
 		}
-
-		public void StopAllCoroutines()
-		{
-			EngineHost.StopCoroutines(this);
-		}
 	}
 
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		private Transform _parent;
 		internal readonly List<Transform> Children = new List<Transform>();
@@ -273,22 +266,12 @@ namespace UnityEngine
 			SetParent(newParent, true);
 		}
 
-		public int GetSiblingIndex()
-		{
-			return _parent == null ? 0 : _parent.Children.IndexOf(this);
-		}
-
 		public void SetSiblingIndex(int index)
 		{
 			if (_parent == null)
 				return;
 			_parent.Children.Remove(this);
 			_parent.Children.Insert(Math.Max(0, Math.Min(index, _parent.Children.Count)), this);
-		}
-
-		public IEnumerator GetEnumerator()
-		{
-			return new List<Transform>(Children).GetEnumerator();
 		}
 	}
 

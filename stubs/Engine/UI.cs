@@ -12,7 +12,6 @@ namespace UnityEngine.Events
 		private readonly List<Action> Listeners = new List<Action>();
 
 		public void AddListener(Action call) { Listeners.Add(call); }
-		public void RemoveListener(Action call) { Listeners.Remove(call); }
 
 		public void Invoke()
 		{

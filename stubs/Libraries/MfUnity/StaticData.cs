@@ -23,12 +23,11 @@ namespace MfUnity.StaticData
 	public class RemoteDataVersions<T>
 	{
 		public readonly Dictionary<string, T> Rows = new Dictionary<string, T>();
-		public readonly Dictionary<string, int> Ids = new Dictionary<string, int>();
 
+		/// <summary>The row's id is the data's own; rows are kept by name.</summary>
 		public void Add(T item, int id, string rowName)
 		{
 			Rows[rowName] = item;
-			Ids[rowName] = id;
 		}
 	}
 
