@@ -40,26 +40,18 @@ namespace UnityEngine
 
 	public enum KeyCode { None, Escape, Return }
 
-	/// <summary>Holds what the host sets: mouse, touches and keys (Escape is the phone's back button).</summary>
+	/// <summary>Holds what the host sets: the keys (Escape is the phone's back button). The host calls a
+	/// button's handler itself, so no touch or mouse button is ever held.</summary>
 	public sealed class Input
 	{
-		private static readonly bool[] Buttons = new bool[3];
-		private static readonly bool[] ButtonsUp = new bool[3];
 		private static readonly HashSet<KeyCode> KeysDown = new HashSet<KeyCode>();
 
-		public static Vector3 mousePosition { get; set; }
-		public static int touchCount { get; set; }
+		public static Vector3 mousePosition { get; private set; }
+		public static int touchCount { get; private set; }
 
-		public static bool GetMouseButton(int button) { return Buttons[button]; }
-		public static bool GetMouseButtonUp(int button) { return ButtonsUp[button]; }
+		public static bool GetMouseButton(int button) { return false; }
+		public static bool GetMouseButtonUp(int button) { return false; }
 		public static bool GetKeyDown(KeyCode key) { return KeysDown.Contains(key); }
-
-		public static void SetMouseButton(int button, bool held)
-		{
-			if (Buttons[button] && !held)
-				ButtonsUp[button] = true;
-			Buttons[button] = held;
-		}
 
 		/// <summary>The key counts as pressed during the next frame.</summary>
 		public static void PressKey(KeyCode key)
@@ -70,7 +62,6 @@ namespace UnityEngine
 		internal static void EndFrame()
 		{
 			KeysDown.Clear();
-			Array.Clear(ButtonsUp, 0, ButtonsUp.Length);
 		}
 	}
 
