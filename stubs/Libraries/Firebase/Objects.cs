@@ -385,6 +385,38 @@ namespace Firebase
 				Entries[pair.Key] = pair.Value;
 			HasDummyValue = true;
 		}
+
+		/// <summary>What a write sends for one entry.</summary>
+		protected abstract object EntryData(T entry);
+
+		protected virtual void WriteEntry(string key, T entry, Dictionary<string, object> body)
+		{
+			body[key] = EntryData(entry);
+		}
+
+		internal override object Data()
+		{
+			Dictionary<string, object> dict = new Dictionary<string, object>();
+			foreach (KeyValuePair<string, T> pair in Entries)
+			{
+				object entryData = EntryData(pair.Value);
+				if (entryData != null)
+					dict[pair.Key] = entryData;
+			}
+			return dict.Count > 0 || IsDummyObject ? dict : null;
+		}
+
+		/// <summary>Whole where it may override the server's, else entry by entry so that the others stay.</summary>
+		internal override void WritePatch(string key, Dictionary<string, object> body)
+		{
+			if (IsOkToOverrideInPatch)
+			{
+				body[key] = Data();
+				return;
+			}
+			foreach (KeyValuePair<string, T> pair in Entries)
+				WriteEntry(RESTWrapper.CombinePath(key, pair.Key), pair.Value, body);
+		}
 	}
 
 	/// <summary>Key to value.</summary>
@@ -444,23 +476,9 @@ namespace Firebase
 			HasDummyValue = true;
 		}
 
-		internal override object Data()
+		protected override object EntryData(T entry)
 		{
-			Dictionary<string, object> dict = new Dictionary<string, object>();
-			foreach (KeyValuePair<string, T> pair in Entries)
-				dict[pair.Key] = pair.Value;
-			return dict.Count > 0 || IsDummyObject ? dict : null;
-		}
-
-		internal override void WritePatch(string key, Dictionary<string, object> body)
-		{
-			if (IsOkToOverrideInPatch)
-			{
-				body[key] = Data();
-				return;
-			}
-			foreach (KeyValuePair<string, T> pair in Entries)
-				body[RESTWrapper.CombinePath(key, pair.Key)] = pair.Value;
+			return entry;
 		}
 	}
 
@@ -502,32 +520,18 @@ namespace Firebase
 			}
 		}
 
-		internal override object Data()
+		protected override object EntryData(T entry)
 		{
-			Dictionary<string, object> dict = new Dictionary<string, object>();
-			foreach (KeyValuePair<string, T> pair in Entries)
-			{
-				object itemData = pair.Value.Data();
-				if (itemData != null)
-					dict[pair.Key] = itemData;
-			}
-			return dict.Count > 0 || IsDummyObject ? dict : null;
+			return entry.Data();
 		}
 
-		internal override void WritePatch(string key, Dictionary<string, object> body)
+		/// <summary>A dummy entry writes what is set on it; a live one, its data.</summary>
+		protected override void WriteEntry(string key, T entry, Dictionary<string, object> body)
 		{
-			if (IsOkToOverrideInPatch)
-			{
-				body[key] = Data();
-				return;
-			}
-			foreach (KeyValuePair<string, T> pair in Entries)
-			{
-				if (pair.Value.IsDummyObject)
-					pair.Value.WritePatch(RESTWrapper.CombinePath(key, pair.Key), body);
-				else
-					body[RESTWrapper.CombinePath(key, pair.Key)] = pair.Value.Data();
-			}
+			if (entry.IsDummyObject)
+				entry.WritePatch(key, body);
+			else
+				base.WriteEntry(key, entry, body);
 		}
 	}
 }
