@@ -6,8 +6,6 @@ using System.Collections.Generic;
 using System.Formats.Tar;
 using System.IO;
 using System.IO.Compression;
-using System.Net;
-using System.Net.Http;
 using System.Text.Json;
 using Firebase;
 using SQLite4Unity3d;
@@ -92,42 +90,18 @@ namespace MfUnity.StaticData
 			int attempt = ++Attempt;
 			string version = GetVersion();
 			SyncInProgress = true;
-			HostMapping.Client.GetAsync(HostMapping.Resolve(url)).ContinueWith(task =>
+			CoroutineRunner.WwwGet(url, www =>
 			{
-				byte[] body = null;
-				string failure = null;
-				HttpStatusCode status = HttpStatusCode.ServiceUnavailable;
-				try
-				{
-					HttpResponseMessage response = task.Result;
-					body = response.Content.ReadAsByteArrayAsync().Result;
-					if (!response.IsSuccessStatusCode)
-					{
-						failure = (int)response.StatusCode + " " + response.ReasonPhrase;
-						status = response.StatusCode;
-					}
-				}
-				catch (Exception e)
-				{
-					failure = e.GetBaseException().Message;
-				}
-				EngineHost.Post(() =>
-				{
-					if (attempt != Attempt)
-						return;
-					SyncInProgress = false;
-					if (failure == null)
-					{
-						failure = Unpack(body, version, onOutOfSpace);
-						status = HttpStatusCode.UnprocessableEntity;
-					}
-					if (failure == null)
-						return;
-					onFailed(failure);
-					// The failed download is also a failed request, reported as unhandled unless the
-					// game's handling consumes it.
-					NetworkError.CreateAndCall("StaticDataSync", url + ": " + failure, status, error => error.BodyMessage = "Static data download failed: " + failure);
-				});
+				if (attempt != Attempt)
+					return;
+				SyncInProgress = false;
+				string failure = www.error ?? Unpack(www.bytes, version, onOutOfSpace);
+				if (failure == null)
+					return;
+				onFailed(failure);
+				// The failed download is also a failed request, reported as unhandled unless the
+				// game's handling consumes it.
+				NetworkError.CreateAndCall("StaticDataSync", url + ": " + failure, ErrorTypes.Null_Response, error => error.BodyMessage = "Static data download failed: " + failure);
 			});
 		}
 
