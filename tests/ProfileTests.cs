@@ -104,6 +104,16 @@ namespace Tests
 				Assert.True(padding.r > 0.9f && padding.g > 0.9f && padding.b > 0.9f, "white padding above and below: " + padding);
 				Assert.True(photo.r > 0.9f && photo.g < 0.1f && photo.b < 0.1f, "the photo in the middle: " + photo);
 				game.RunUntil(() => profile.Image.sprite != null && profile.Image.sprite.texture.width == 184);
+
+				game.RunUntil(() => game.Top is ProfileSet);
+				profile.OnAddYourFaceClicked();
+				game.RunUntil(() => game.Top is YourPsychFaceSet);
+				((YourPsychFaceSet)game.Top).OnAddYourFaceClicked();
+				game.RunUntil(() => game.Top is PhotoOptionsPopup);
+				((PhotoOptionsPopup)game.Top).OnCameraClicked();
+				game.RunUntil(() => Player.Profile.PsychFacePicture != null);
+				Assert.Equal(400, Uploaded(Player.Profile.PsychFacePicture).width);
+				Assert.Equal(184, Uploaded(Player.Profile.ProfilePicture).width);
 			}
 		}
 

@@ -82,7 +82,7 @@ namespace GameServer
 				else if (request.HttpMethod == "POST" && path.LastIndexOf('/') == 0)
 					reply = HandleService(path.Substring(1), JsonNode.Parse(body) as JsonObject);
 				else
-					reply = HandlePhoto(request.HttpMethod, path, request.Headers["x-amz-decoded-content-length"] != null ? DecodeAwsChunked(body) : body);
+					reply = HandlePhoto(request.HttpMethod, path, request.QueryString["versionId"], request.Headers["x-amz-decoded-content-length"] != null ? DecodeAwsChunked(body) : body);
 				response.StatusCode = reply.Status;
 				foreach (var header in reply.Headers)
 					response.AddHeader(header.Key, header.Value);
@@ -144,18 +144,20 @@ namespace GameServer
 			return Reply.Json(200, new JsonObject { ["AuthId"] = AuthIdsByDevice.GetOrAdd(deviceId, d => NewId()), ["Token"] = token });
 		}
 
-		private Reply HandlePhoto(string method, string path, byte[] body)
+		/// <summary>Keeps every version, as a versioned bucket does: under the path (the latest) and under
+		/// the path with the version id that the PUT answers.</summary>
+		private Reply HandlePhoto(string method, string path, string versionId, byte[] body)
 		{
 			if (method == "PUT")
 			{
-				Photos[path] = body;
 				Reply reply = Reply.Json(200, null);
 				reply.Headers["x-amz-version-id"] = NewId();
+				Photos[path + "?versionId=" + reply.Headers["x-amz-version-id"]] = Photos[path] = body;
 				reply.Headers["ETag"] = "\"" + Convert.ToHexString(System.Security.Cryptography.MD5.HashData(body)).ToLowerInvariant() + "\"";
 				return reply;
 			}
 			byte[] photo;
-			if (method == "GET" && Photos.TryGetValue(path, out photo))
+			if (method == "GET" && Photos.TryGetValue(versionId == null ? path : path + "?versionId=" + versionId, out photo))
 				return new Reply { Status = 200, Body = photo, ContentType = "image/jpeg" };
 			return Reply.Json(404, new JsonObject { ["error"] = "Not found" });
 		}
