@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using UnityEngine.UI;
 using Xunit;
@@ -50,6 +51,31 @@ namespace Tests
 
 				Assert.Equal("error_messages__static_data_failed", game.TopAs<WarningPopup>().MessageText.text);
 				Assert.IsType<LoginScreenSet>(App.Inst.SetManager.SetStack[0]);
+			}
+		}
+
+		[Fact]
+		public void AnUnhandledNetworkErrorShowsTheServerErrorPopupWhoseBackLogsInAgain()
+		{
+			using (Harness game = new Harness())
+			{
+				game.LaunchReturningPlayer();
+				string playerId = Player.PlayerID;
+				string hosts = Environment.GetEnvironmentVariable("GAME_HOSTS");
+				// The database does not answer: the listener reads of the player's data and the settings fail.
+				game.MapHost("game-database.example", "http://127.0.0.1:1");
+				game.RunUntil(() => game.Top is ServerErrorPopup);
+				game.RunFrames(20);
+				Environment.SetEnvironmentVariable("GAME_HOSTS", hosts);
+				// The reads already sent to the silent server end while the popup is open.
+				game.RunFrames(20);
+
+				Assert.Equal("general_error", game.TopAs<ServerErrorPopup>().BodyText.text);
+				Assert.Single(App.Inst.SetManager.SetStack.OfType<ServerErrorPopup>());
+				game.Top.OnBackClicked();
+				game.RunUntil(() => game.Top is LoginScreenSet);
+				game.RunUntil(() => game.Top is HomeSet);
+				Assert.Equal(playerId, Player.PlayerID);
 			}
 		}
 	}
