@@ -32,6 +32,17 @@ namespace Tests
 			return (ProfileSet)game.Top;
 		}
 
+		/// <summary>Profile, add your face, then the camera: the psych face's upload.</summary>
+		private static void UploadPsychFace(Harness game, ProfileSet profile)
+		{
+			profile.OnAddYourFaceClicked();
+			game.RunUntil(() => game.Top is YourPsychFaceSet);
+			((YourPsychFaceSet)game.Top).OnAddYourFaceClicked();
+			game.RunUntil(() => game.Top is PhotoOptionsPopup);
+			((PhotoOptionsPopup)game.Top).OnCameraClicked();
+			game.RunUntil(() => Player.Profile.PsychFacePicture != null);
+		}
+
 		private static Texture2D Uploaded(string url)
 		{
 			Texture2D texture = new Texture2D(2, 2);
@@ -106,12 +117,7 @@ namespace Tests
 				game.RunUntil(() => profile.Image.sprite != null && profile.Image.sprite.texture.width == 184);
 
 				game.RunUntil(() => game.Top is ProfileSet);
-				profile.OnAddYourFaceClicked();
-				game.RunUntil(() => game.Top is YourPsychFaceSet);
-				((YourPsychFaceSet)game.Top).OnAddYourFaceClicked();
-				game.RunUntil(() => game.Top is PhotoOptionsPopup);
-				((PhotoOptionsPopup)game.Top).OnCameraClicked();
-				game.RunUntil(() => Player.Profile.PsychFacePicture != null);
+				UploadPsychFace(game, profile);
 				Assert.Equal(400, Uploaded(Player.Profile.PsychFacePicture).width);
 				Assert.Equal(184, Uploaded(Player.Profile.ProfilePicture).width);
 			}
@@ -124,14 +130,7 @@ namespace Tests
 			{
 				game.LaunchReturningPlayer();
 				MakePhoto(game);
-				OpenProfile(game).OnAddYourFaceClicked();
-				game.RunUntil(() => game.Top is YourPsychFaceSet);
-				((YourPsychFaceSet)game.Top).OnAddYourFaceClicked();
-				game.RunUntil(() => game.Top is PhotoOptionsPopup);
-
-				((PhotoOptionsPopup)game.Top).OnCameraClicked();
-
-				game.RunUntil(() => Player.Profile.PsychFacePicture != null);
+				UploadPsychFace(game, OpenProfile(game));
 				Texture2D uploaded = Uploaded(Player.Profile.PsychFacePicture);
 				Assert.Equal(400, uploaded.width);
 				Assert.Equal(200, uploaded.height);
