@@ -167,6 +167,13 @@ public class GameResultsSet : Set
             {
                 GameRoundInstance round = kvp2.Value;
 
+                // The selected player's entry is the real answer: its pickers guessed right, and
+                // were not psyched.
+                if (round.SelectedPlayerForRoundFirebase.Value == playerId)
+                {
+                    continue;
+                }
+
                 List<PlayerProfileInstance> roundScore = round.GetPsychsForRound(playerId);
                 // Each player's total is the number of players they psyched across all rounds,
                 // e.g. 2 in round one and 1 in round two gives 3.
@@ -196,6 +203,11 @@ public class GameResultsSet : Set
             foreach (var kvp2 in Player.GameInstance.GameRoundsHistory)
             {
                 GameRoundInstance round = kvp2.Value;
+
+                if (round.SelectedPlayerForRoundFirebase.Value == playerId)
+                {
+                    continue;
+                }
 
                 List<PlayerProfileInstance> roundScore = round.GetPsychsForRound(playerId);
 

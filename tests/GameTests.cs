@@ -251,15 +251,20 @@ namespace Tests
 			}
 		}
 
-		[Fact]
-		public void TheFinalRoundShowsTheWinnerAndTheResultsAndEndsTheGame()
+		/// <summary>In the name deck's round the question is about p1, whose answer Ann picks.</summary>
+		[Theory]
+		[InlineData("fact", null, new[] { "Name of p1", "Name of p2" })]
+		[InlineData("name", "p1", new[] { "Name of p2" })]
+		public void TheFinalRoundShowsTheWinnerAndTheResultsAndEndsTheGame(string deck, string selected, string[] gotPsyched)
 		{
 			using (Harness game = new Harness())
 			{
-				HostGameSet lobby = Host(game, "fact", "p1", "p2");
+				HostGameSet lobby = Host(game, deck, "p1", "p2");
 				game.Server.Database.Set(GamePath + "/MaxRounds", 1L);
 				QuestionAnswerSet question = StartAndAnswer(game, lobby, "p1", "p2");
-				question.AnswerAnchor.GetComponentsInChildren<AnswerItem>().First(o => o.AnswerOption.AnswerType == AnswerTypes.CorrectAnswer).OnAnswerClicked();
+				game.Server.Database.Set(GamePath + "/GameRound/SelectedPlayerForRound", selected);
+				game.RunUntil(() => Player.GameInstance.GameRound.SelectedPlayerForRoundFirebase.Value == selected);
+				question.AnswerAnchor.GetComponentsInChildren<AnswerItem>().First(o => selected == null ? o.AnswerOption.AnswerType == AnswerTypes.CorrectAnswer : o.AnswerOption.AnswerKey == selected).OnAnswerClicked();
 				game.Server.Database.Set(GamePath + "/GameRound/PlayerSelectedOptionsList/p1", new JsonObject { ["AnswerType"] = "other_player", ["AnswerKey"] = Player.PlayerID });
 				game.Server.Database.Set(GamePath + "/GameRound/PlayerSelectedOptionsList/p2", new JsonObject { ["AnswerType"] = "other_player", ["AnswerKey"] = Player.PlayerID });
 				game.RunUntil(() => game.Top is RoundEndSet);
@@ -274,7 +279,7 @@ namespace Tests
 				GameResultsSet results = (GameResultsSet)game.Top;
 				Assert.Equal(new[] { "Ann" }, results.MostPsychsAnchor.GetComponentsInChildren<PlayerItem>().Select(p => p.NameText.text));
 				Assert.Equal(new[] { "Ann" }, results.MostCorrectAnchor.GetComponentsInChildren<PlayerItem>().Select(p => p.NameText.text));
-				Assert.Equal(new[] { "Name of p1", "Name of p2" }, results.GotPsychedAnchor.GetComponentsInChildren<PlayerItem>().Select(p => p.NameText.text));
+				Assert.Equal(gotPsyched, results.GotPsychedAnchor.GetComponentsInChildren<PlayerItem>().Select(p => p.NameText.text));
 
 				string gameKey = Player.GameInstance.GameKey;
 				results.OnBackClicked();
