@@ -275,8 +275,9 @@ public class HomeSet : Set
 
     private void ShowMoPubBanner()
     {
-        // The null check stops a second banner from being created on repeated focus.
-        if (MoPub == null)
+        // The null check stops a second banner from being created on repeated focus; none is
+        // shown once the ads are removed.
+        if (MoPub == null && !Player.PlayerPrivateInstance.RemoveAds)
         {
             MoPub = new Banner(Game.Settings.Credentials.MoPubBanner320x50);
             MoPub.Show();

@@ -237,6 +237,23 @@ namespace Tests
 		}
 
 		[Fact]
+		public void NoAdBannerShowsOnceTheAdsAreRemoved()
+		{
+			using (Harness game = new Harness())
+			{
+				game.LaunchReturningPlayer();
+				game.Server.Database.Set(game.UserPath + "/RemoveAds", true);
+				game.RunUntil(() => Player.PlayerPrivateInstance.RemoveAds);
+				game.TopAs<HomeSet>().OnProfileClicked();
+				game.RunUntil(() => game.Top is ProfileSet);
+				game.Top.OnBackClicked();
+				game.RunUntil(() => game.Top is HomeSet);
+
+				Assert.EndsWith(" hidden", Debug.KeptLog.Last(line => line.StartsWith("Ad banner")));
+			}
+		}
+
+		[Fact]
 		public void TheLoginBonusWaitsForTheDailyReset()
 		{
 			using (Harness game = new Harness())
