@@ -104,6 +104,7 @@ public class LoginBonusSet : Set {
                 ShowMoPub();
             }
             else {
+                WatchedVideo = false;
                 Manager.OpenSet<WarningPopup>(@set => @set.Ok(Loc.Get("Failed to load video.")));
                 RefreshBonus();
             }
