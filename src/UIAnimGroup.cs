@@ -73,7 +73,7 @@ public class UIAnimGroup : MonoBehaviour
 	{
 		// A looping group keeps its state when disabled. A one-shot group is exited so its input
 		// blocker is closed.
-		if (this.IsPlaying && !IsLooping)
+		if (this.NextAnimIndex >= 0 && !IsLooping)
 		{
 			this.ExitAnim();
 		}
@@ -101,16 +101,19 @@ public class UIAnimGroup : MonoBehaviour
 		}
 		if (this.IsPlaying)
 		{
-			// A running anim is ended before its queue is rebuilt, because GetCurrentUIAnim reads
-			// the old queue.
-			this.GetCurrentUIAnim().OnAnimateEnd(true, true);
+			// A running anim is ended before its queue is rebuilt.
+			foreach (var uiAnim in this.UIAnims)
+			{
+				if (uiAnim.IsPlaying)
+					uiAnim.OnAnimateEnd(true, true);
+			}
 		}
 
 		this.OnUIAnimPlayed = onUIAnimPlayed;
 
-		// numberToAnimate 0 means all UIAnims. In Random mode, more than UIAnims.Length minus
-		// startIndex overruns the shuffled list.
-		this.QueuedAnimIndeces = new int[numberToAnimate == 0 ? UIAnims.Length : numberToAnimate];
+		// numberToAnimate 0 means all UIAnims from startIndex. In Random mode, more than
+		// UIAnims.Length minus startIndex overruns the shuffled list.
+		this.QueuedAnimIndeces = new int[numberToAnimate == 0 ? UIAnims.Length - startIndex : numberToAnimate];
 
 		this.AnimStyle = animStyle;
 

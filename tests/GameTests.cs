@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 using Firebase;
+using MfUnity.UI.UIAnim;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -403,6 +404,31 @@ namespace Tests
 					((WarningPopup)game.Top).OnOkClicked();
 					game.RunUntil(() => game.Top is HomeSet);
 				}
+			}
+		}
+
+		/// <summary>The group that reveals the answers and the scores one by one.</summary>
+		[Fact]
+		public void AnAnimGroupPlaysFromItsStartAndUnblocksInputWhenDisabled()
+		{
+			using (Harness game = new Harness())
+			{
+				game.LaunchReturningPlayer();
+				UIAnim[] anims = Enumerable.Range(0, 3).Select(i => new GameObject("Anim" + i).AddComponent<UIAnim>()).ToArray();
+				UIAnimGroup group = new GameObject("Group").AddComponent<UIAnimGroup>();
+				group.SetUIAnims(anims);
+				List<UIAnim> played = new List<UIAnim>();
+
+				group.Animate(UIAnimGroup.AnimType.Random, played.Add, 1);
+				game.RunFrames(3);
+				Assert.Equal(new[] { anims[1], anims[2] }, played.OrderBy(a => a.name));
+
+				group.BlockInputDuringAnimation = true;
+				group.StartDelay = 1f;
+				group.Animate();
+				Assert.IsType<LoadingPopup>(game.Top);
+				group.gameObject.SetActive(false);
+				game.RunUntil(() => game.Top is HomeSet);
 			}
 		}
 	}
