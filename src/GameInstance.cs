@@ -465,7 +465,7 @@ public class GameInstance : FirebaseClassObject
                     Player.GameInstance.MaxRounds.ToString(),
                     Player.GameInstance.CurrentRoundNumber.ToString(),
                     Player.GameInstance.AskEllenOnForNextRound.ToString(),
-                    ps.AnswerType.ToString(),
+                    ps == null ? string.Empty : ps.AnswerType.ToString(),
                     Player.GameInstance.PlayerScores.GetOrDefault(Player.PlayerID).ToString(),
                     scoreString
                 );
@@ -737,7 +737,7 @@ public class GameInstance : FirebaseClassObject
                             newGameInst.DeckTemplateForNextRound.IsUnlocked.ToString(),
                             newGameInst.HostId,
                             newGameInst.StartTime.ToString(),
-                            newGameInst.PlayersByState.Count.ToString(),
+                            newGameInst.GetPlayerByState(PlayerGameStates.Active).Count.ToString(),
                             newGameInst.MaxRounds.ToString());
 
                     }, onError: (NetworkError error) =>

@@ -170,6 +170,30 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AHostWhoSeesAllPicksButTheirOwnAtOnceEndsTheRound()
+		{
+			using (Harness game = new Harness())
+			{
+				Host(game, "fact", "p1", "p2", "p3").OnStartClicked();
+				game.RunUntil(() => game.Top is QuestionAnswerSet);
+				QuestionAnswerSet question = (QuestionAnswerSet)game.Top;
+				question.InputField.Type("my answer");
+				question.OnSubmitClicked();
+				game.RunUntil(() => game.Server.Database.Get(GamePath + "/GameRound/PlayerEnteredOptionList/" + Player.PlayerID) != null);
+				JsonObject answersPicksAndALeaver = new JsonObject { ["Players/p3"] = "quit" };
+				foreach (string other in new[] { "p1", "p2", "p3" })
+				{
+					answersPicksAndALeaver["GameRound/PlayerEnteredOptionList/" + other] = "answer of " + other;
+					answersPicksAndALeaver["GameRound/PlayerSelectedOptionsList/" + other] = new JsonObject { ["AnswerType"] = "correct_answer" };
+				}
+				game.Server.Database.Patch(GamePath, answersPicksAndALeaver);
+
+				game.RunUntil(() => game.Top is ScoreSet);
+				Assert.Equal("round_ended", (string)game.Server.Database.Get(GamePath + "/GameState"));
+			}
+		}
+
+		[Fact]
 		public void TheNextRoundStartsOnceAllAreReadyAndTheHostCanChangeTheDeck()
 		{
 			using (Harness game = new Harness())
