@@ -293,6 +293,9 @@ public class PhotoOptionsPopup : Popup
         }
         else
         {
+            this.Loading.Close();
+            this.Loading = null;
+
             this.OnUploadFailure.SafeInvoke();
             this.CloseSet();
 

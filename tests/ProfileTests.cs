@@ -135,24 +135,49 @@ namespace Tests
 				Assert.Equal(400, uploaded.width);
 				Assert.Equal(200, uploaded.height);
 
-				string server = Environment.GetEnvironmentVariable("AWS_ENDPOINT_URL_S3");
-				Environment.SetEnvironmentVariable("AWS_ENDPOINT_URL_S3", "http://127.0.0.1:1");
-				Environment.SetEnvironmentVariable("AWS_MAX_ATTEMPTS", "1");
-				try
+				Func<string> failedUpload = () =>
 				{
 					game.RunUntil(() => game.Top is ProfileSet);
 					((ProfileSet)game.Top).OnIconClicked();
 					game.RunUntil(() => game.Top is PhotoOptionsPopup);
 					((PhotoOptionsPopup)game.Top).OnAlbumClicked();
 					game.RunUntil(() => game.Top is WarningPopup);
+					string message = ((WarningPopup)game.Top).MessageText.text;
+					((WarningPopup)game.Top).OnOkClicked();
+					game.RunUntil(() => game.Top is ProfileSet);
+					return message;
+				};
+				string server = Environment.GetEnvironmentVariable("AWS_ENDPOINT_URL_S3");
+				Environment.SetEnvironmentVariable("AWS_ENDPOINT_URL_S3", "http://127.0.0.1:1");
+				Environment.SetEnvironmentVariable("AWS_MAX_ATTEMPTS", "1");
+				try
+				{
+					Assert.Equal("Failed to upload photo.", failedUpload());
 				}
 				finally
 				{
 					Environment.SetEnvironmentVariable("AWS_ENDPOINT_URL_S3", server);
 					Environment.SetEnvironmentVariable("AWS_MAX_ATTEMPTS", null);
 				}
-				Assert.Equal("Failed to upload photo.", ((WarningPopup)game.Top).MessageText.text);
 				Assert.Null(Player.Profile.ProfilePicture);
+
+				string bucket = GameData.GamePropertyData.S3PhotoBucket;
+				Action<string> setBucket = value =>
+				{
+					using (SQLite.SQLiteConnection db = new SQLite.SQLiteConnection(GameData.StaticData.DatabasePath))
+						db.Execute("UPDATE GameProperties SET Value = ? WHERE Name = ?", value, "S3PhotoBucket");
+					using (SQLite4Unity3d.SQLiteConnection db = new SQLite4Unity3d.SQLiteConnection(GameData.StaticData.DatabasePath))
+						GameData.GamePropertyData.InitializeData(db);
+				};
+				setBucket(string.Empty);
+				try
+				{
+					Assert.Equal("Cannot upload photos at this time.", failedUpload());
+				}
+				finally
+				{
+					setBucket(bucket);
+				}
 			}
 		}
 
