@@ -42,6 +42,7 @@ public class SubmitButton : Selectable
 	{
 		base.OnPointerDown(eventData);
 
-		this.IsSubmitting = true;
+		if (this.interactable)
+			this.IsSubmitting = true;
 	}
 }
