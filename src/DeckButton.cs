@@ -19,13 +19,17 @@ public class DeckButton : MonoBehaviour {
     [NonSerialized]
     public DeckTemplate Deck;
 	private Action<DeckButton> OnClickAction;
+	private Material TextMaterial;
 
 	public void SetDeck(DeckTemplate deck, Action<DeckButton> onClick = null) {
 		Deck = deck;
 
-        // A fresh material copy per call lets each button carry its own colors instead of changing
-        // the shared asset.
-        Text.material = new Material(ResourceCache.Inst.LoadShaderMaterial("UI-PsychFont-Outline-Shadow", false));
+        // A material copy of its own, made on the first call, lets each button carry its own colors
+        // instead of changing the shared asset.
+        if (TextMaterial == null) {
+            TextMaterial = new Material(ResourceCache.Inst.LoadShaderMaterial("UI-PsychFont-Outline-Shadow", false));
+        }
+        Text.material = TextMaterial;
 
         Color c;
 

@@ -20,6 +20,7 @@ public class PlayerItem : MonoBehaviour {
 
     private PlayerProfileInstance Profile;
     private Action<PlayerProfileInstance> OnClickedAction;
+    private Material ImageMaterial;
 
     /// <summary>
     /// Starts at -1 so the first Update compares unequal to the profile version.
@@ -79,9 +80,12 @@ public class PlayerItem : MonoBehaviour {
             ReadyPanel.SetActive(isReady);
         }
 
-        // Each call creates a new material so the ring color is set per row instead of on the
-        // shared asset.
-        Image.material = new Material(ResourceCache.Inst.LoadShaderMaterial("ProfileIconCircle", false));
+        // The row's own material, made on the first call, lets the ring color be set per row
+        // instead of on the shared asset.
+        if (ImageMaterial == null) {
+            ImageMaterial = new Material(ResourceCache.Inst.LoadShaderMaterial("ProfileIconCircle", false));
+        }
+        Image.material = ImageMaterial;
         Image.material.SetColor(ResourceCache.ShaderPropertyCircleColor, isReady ? ReadyColor : UnreadyColor);
     }
 

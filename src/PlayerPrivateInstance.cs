@@ -295,6 +295,7 @@ public class PlayerPrivateInstance : FirebaseClassObject
 		playerPlaceHolder.OwnedDecks.AddDummyValue(OwnedDecks);
 
 		List<Loot> allLootToGive = GameData.LootData.GetLootList(lootListName);
+		long coins = Coins;
 
 		for (int i = 0; i < allLootToGive.Count; i++)
 		{
@@ -303,7 +304,8 @@ public class PlayerPrivateInstance : FirebaseClassObject
 			switch (loot.LootType)
 			{
 				case LootTypes.Coins:
-					playerPlaceHolder.CoinsFirebase.SetDummyValue(Coins + loot.Amount);
+					coins += loot.Amount;
+					playerPlaceHolder.CoinsFirebase.SetDummyValue(coins);
 					break;
 				case LootTypes.Decks:
 					playerPlaceHolder.OwnedDecks.AddDummyValue(loot.LootName, true);

@@ -20,6 +20,8 @@ public class RoundEndSet : Set
 
 	private Dictionary<string, int> WaitForPlayerVersion;
 
+	private Material PsychedMaterial;
+
 	/// <summary>
 	/// While WaitForPlayerVersion is set, the name and face are refreshed once no tracked player
 	/// still has temp data. The wait then ends.
@@ -78,8 +80,12 @@ public class RoundEndSet : Set
 		}
 		Handheld.Vibrate();
 		WaitForPlayerVersion = new Dictionary<string, int>();
-		// A new material is built on each call and shared by both psyched texts.
-		Material material = new Material(ResourceCache.Inst.LoadShaderMaterial("UI-PsychFont-Outline-Shadow"));
+		// The set's own material, built on the first call, is shared by both psyched texts.
+		if (PsychedMaterial == null)
+		{
+			PsychedMaterial = new Material(ResourceCache.Inst.LoadShaderMaterial("UI-PsychFont-Outline-Shadow"));
+		}
+		Material material = PsychedMaterial;
 		material.SetColor(ResourceCache.ShaderPropertyOutlineColor, new Color(1f, 0.439f, 0.31f));
 		PsychedLogoText.material = material;
 		PsychedText.material = material;

@@ -62,10 +62,10 @@ public class SlideButton : Selectable, IPointerClickHandler, IDragHandler, IEndD
 
 	public void OnEndDrag(PointerEventData eventData)
 	{
-		// Letting go past half the knob's travel counts as a toggle. With 20 to 80 that is 30
-		// units. A shorter drag snaps back.
+		// Letting go past half the knob's travel, toward the other end, counts as a toggle. With
+		// 20 to 80 that is 30 units. A shorter drag snaps back.
 		float halfDist = (this.SlideMax - this.SlideMin) / 2.0f;
-		float dist = Mathf.Abs(eventData.position.x - eventData.pressPosition.x);
+		float dist = this.IsOn ? eventData.pressPosition.x - eventData.position.x : eventData.position.x - eventData.pressPosition.x;
 
 		if (dist > halfDist )
 			this.OnClickAction.SafeInvoke(!this.IsOn);

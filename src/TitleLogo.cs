@@ -8,11 +8,17 @@ public class TitleLogo : MonoBehaviour
 {
 	public Text TitleText;
 
+	private Material TitleMaterial;
+
 	public void SetColor (Color color)
 	{
-		// A new Material is made per call so this title's colours do not change other Text using
-		// the shared shader material.
-		this.TitleText.material = new Material(ResourceCache.Inst.LoadShaderMaterial("UI-PsychFont-Outline-Shadow"));
+		// The title's own Material, made on the first call, keeps its colours from changing other
+		// Text using the shared shader material.
+		if (this.TitleMaterial == null)
+		{
+			this.TitleMaterial = new Material(ResourceCache.Inst.LoadShaderMaterial("UI-PsychFont-Outline-Shadow"));
+		}
+		this.TitleText.material = this.TitleMaterial;
 		this.TitleText.material.SetColor(ResourceCache.ShaderPropertyShadowColor, new Color(1f, 1f, 1f, 0.6f));
 		this.TitleText.material.SetColor(ResourceCache.ShaderPropertyOutlineColor, color);
 
