@@ -56,9 +56,9 @@ public class QuestionAnswerSet : Set
 	protected override void Initialize()
 	{
 		base.Initialize();
-		GameObject gameObject = ResourceCache.Inst.Create(UnixyPath.Combine("UI", "AnimatedDiamonds"));
-		gameObject.transform.SetParent(WaitingAnimAnchor, false);
-		gameObject.SetActive(true);
+		GameObject animatedDiamonds = ResourceCache.Inst.Create(UnixyPath.Combine("UI", "AnimatedDiamonds"));
+		animatedDiamonds.transform.SetParent(WaitingAnimAnchor, false);
+		animatedDiamonds.SetActive(true);
 		// Every typed character is filtered by ValidateChar, so pasted or typed capitals arrive
 		// lowercased.
 		InputField.onValidateInput = (string text, int charIndex, char addedChar) => ValidateChar(addedChar);
@@ -168,12 +168,12 @@ public class QuestionAnswerSet : Set
 			ShowContent(AnswerInputPanel);
 			return;
 		}
-		IList<PlayerProfileInstance> playerByState = Player.GameInstance.GetPlayerByState(PlayerGameStates.Active);
+		IList<PlayerProfileInstance> activePlayers = Player.GameInstance.GetPlayerByState(PlayerGameStates.Active);
 		Firebase.FirebaseObjectDictionary<PlayerSelectedOptionInstance> playerSelectedOptionsList = Player.GameInstance.GameRound.PlayerSelectedOptionsList;
 		bool haveAllAnswers = true;
-		foreach (PlayerProfileInstance item in playerByState)
+		foreach (PlayerProfileInstance player in activePlayers)
 		{
-			if (!playerEnteredOptionList.ContainsKey(item.PlayerId))
+			if (!playerEnteredOptionList.ContainsKey(player.PlayerId))
 			{
 				haveAllAnswers = false;
 				break;
@@ -195,7 +195,7 @@ public class QuestionAnswerSet : Set
 		}
 		// Only the host ends the round, and only once the number of picks reaches the number of
 		// active players.
-		if (playerSelectedOptionsList.Count >= playerByState.Count && Player.GameInstance.HostId == Player.PlayerID)
+		if (playerSelectedOptionsList.Count >= activePlayers.Count && Player.GameInstance.HostId == Player.PlayerID)
 		{
 			Player.GameInstance.EndRound();
 		}
@@ -204,26 +204,25 @@ public class QuestionAnswerSet : Set
 	private void UpdateQuestionUI()
 	{
 		DeckTemplate deckTemplate = Player.GameInstance.GameRound.DeckTemplate;
-		Color result;
-		ColorUtil.TryParseHtmlColor(deckTemplate.QuestionColor, out result);
-		Image[] coloredElements = ColoredElements;
-		foreach (Image image in coloredElements)
+		Color questionColor;
+		ColorUtil.TryParseHtmlColor(deckTemplate.QuestionColor, out questionColor);
+		foreach (Image image in ColoredElements)
 		{
-			image.color = new Color(result.r, result.g, result.b, image.color.a);
+			image.color = new Color(questionColor.r, questionColor.g, questionColor.b, image.color.a);
 		}
 		// The diamonds animation created in Initialize is the first child. Its child images take
 		// the full question colour, while ColoredElements keep their own alpha.
 		if (WaitingAnimAnchor.childCount > 0)
 		{
 			Transform child = WaitingAnimAnchor.GetChild(0);
-			if ((bool)child)
+			if (child)
 			{
 				for (int j = 0; j < child.childCount; j++)
 				{
-					Image image2 = child.GetChild(j).GetComponent<Image>();
-					if ((bool)image2)
+					Image diamondImage = child.GetChild(j).GetComponent<Image>();
+					if (diamondImage)
 					{
-						image2.color = result;
+						diamondImage.color = questionColor;
 					}
 				}
 			}
@@ -238,8 +237,8 @@ public class QuestionAnswerSet : Set
 		QuestionText.text = deckTemplate.GetLocalizedQuestion(Player.GameInstance.GameRound.QuestionNumber, selectedPlayerForRound);
 		InputFieldPrompt.text = deckTemplate.GetLocalizedPrompt(selectedPlayerForRound);
 		// The player the question is about is told to pick the best answer instead of the truth.
-		bool flag = selectedPlayerForRound != null && selectedPlayerForRound.PlayerId == Player.PlayerID;
-		AnswerPromptText.text = ((!flag) ? MfUnity.Localization.Loc.Get("in_play_ui__answer_prompt") : MfUnity.Localization.Loc.Get("in_play_ui__pick_best"));
+		bool isQuestionAboutYou = selectedPlayerForRound != null && selectedPlayerForRound.PlayerId == Player.PlayerID;
+		AnswerPromptText.text = isQuestionAboutYou ? MfUnity.Localization.Loc.Get("in_play_ui__pick_best") : MfUnity.Localization.Loc.Get("in_play_ui__answer_prompt");
 	}
 
 	private void ShowOptions()
@@ -247,29 +246,29 @@ public class QuestionAnswerSet : Set
 		// Unrestricted lets the reveal animation scroll past the content bounds. OnShowAnswer
 		// restores Elastic at the finish.
 		AnswerScroll.movementType = ScrollRect.MovementType.Unrestricted;
-		Color result;
-		ColorUtil.TryParseHtmlColor(Player.GameInstance.GameRound.DeckTemplate.QuestionColor, out result);
-		List<UIAnim> uIAnimsSet = new List<UIAnim>();
+		Color questionColor;
+		ColorUtil.TryParseHtmlColor(Player.GameInstance.GameRound.DeckTemplate.QuestionColor, out questionColor);
+		List<UIAnim> showAnims = new List<UIAnim>();
 		List<AnswerOption> allSelectableOptions = Player.GameInstance.GameRound.GetAllSelectableOptions();
 		for (int i = 0; i < allSelectableOptions.Count; i++)
 		{
-			AnswerItem orDefault = AnswerItemsCache.GetOrDefault(i);
-			if (!orDefault)
+			AnswerItem answerItem = AnswerItemsCache.GetOrDefault(i);
+			if (!answerItem)
 			{
-				orDefault = ResourceCache.Inst.Create(UnixyPath.Combine("UI", "AnswerItem")).GetComponent<AnswerItem>();
-				orDefault.Initialize(AnswerAnchor, OnSelectAnswer);
-				AnswerItemsCache.Add(orDefault);
+				answerItem = ResourceCache.Inst.Create(UnixyPath.Combine("UI", "AnswerItem")).GetComponent<AnswerItem>();
+				answerItem.Initialize(AnswerAnchor, OnSelectAnswer);
+				AnswerItemsCache.Add(answerItem);
 			}
 			// Inside-out shuffle: item i goes to a random slot in 0..i. The animation list is
 			// inserted at the same slot, so animation order matches on-screen order. For example,
 			// with three items drawing 0, 0, 1, the screen order is item1, item2, item0.
-			int num = Random.Range(0, i + 1);
-			orDefault.transform.SetSiblingIndex(num);
-			uIAnimsSet.Insert(num, orDefault.ShowUIAnim);
-			orDefault.SetAnswer(allSelectableOptions[i]);
-			orDefault.SetColor(result);
-			orDefault.HideUIAnim.ForceLerp(1f);
-			orDefault.gameObject.SetActive(true);
+			int slot = Random.Range(0, i + 1);
+			answerItem.transform.SetSiblingIndex(slot);
+			showAnims.Insert(slot, answerItem.ShowUIAnim);
+			answerItem.SetAnswer(allSelectableOptions[i]);
+			answerItem.SetColor(questionColor);
+			answerItem.HideUIAnim.ForceLerp(1f);
+			answerItem.gameObject.SetActive(true);
 		}
 		// Cached items beyond the current option count are hidden rather than destroyed, for reuse
 		// next round.
@@ -280,35 +279,35 @@ public class QuestionAnswerSet : Set
 		ShowContent(AnswerSelectPanel);
 		// After reversing, the bottom item animates first. The group is bracketed by the start and
 		// finish anims that OnShowAnswer keys on.
-		uIAnimsSet.Reverse();
-		uIAnimsSet.Insert(0, ShowStartAnim);
-		uIAnimsSet.Add(ShowFinishAnim);
-		UIAnimGroup.SetUIAnims(uIAnimsSet.ToArray());
+		showAnims.Reverse();
+		showAnims.Insert(0, ShowStartAnim);
+		showAnims.Add(ShowFinishAnim);
+		UIAnimGroup.SetUIAnims(showAnims.ToArray());
 		UIAnimGroup.Animate(OnShowAnswer);
 	}
 
 	private void ShowPlayerStatuses(bool haveAllAnswers)
 	{
-		IList<PlayerProfileInstance> playerByState = Player.GameInstance.GetPlayerByState(PlayerGameStates.Active);
+		IList<PlayerProfileInstance> activePlayers = Player.GameInstance.GetPlayerByState(PlayerGameStates.Active);
 		Firebase.FirebaseSingleValueDictionary<string> playerEnteredOptionList = Player.GameInstance.GameRound.PlayerEnteredOptionList;
 		Firebase.FirebaseObjectDictionary<PlayerSelectedOptionInstance> playerSelectedOptionsList = Player.GameInstance.GameRound.PlayerSelectedOptionsList;
-		for (int i = 0; i < playerByState.Count; i++)
+		for (int i = 0; i < activePlayers.Count; i++)
 		{
-			PlayerItem orDefault = PlayerItemsCache.GetOrDefault(i);
-			if (!orDefault)
+			PlayerItem playerItem = PlayerItemsCache.GetOrDefault(i);
+			if (!playerItem)
 			{
-				orDefault = ResourceCache.Inst.Create(UnixyPath.Combine("UI", "PlayerReadyItem")).GetComponent<PlayerItem>();
-				orDefault.Initialize(WaitingAnchor);
-				PlayerItemsCache.Add(orDefault);
+				playerItem = ResourceCache.Inst.Create(UnixyPath.Combine("UI", "PlayerReadyItem")).GetComponent<PlayerItem>();
+				playerItem.Initialize(WaitingAnchor);
+				PlayerItemsCache.Add(playerItem);
 			}
-			PlayerProfileInstance playerProfileInstance = playerByState[i];
-			orDefault.SetPlayer(playerProfileInstance);
+			PlayerProfileInstance playerProfileInstance = activePlayers[i];
+			playerItem.SetPlayer(playerProfileInstance);
 			// Before all answers are in, "ready" means the player has entered an answer.
 			// Afterwards it means the player has picked one.
-			orDefault.SetReady(haveAllAnswers ? playerSelectedOptionsList.ContainsKey(playerProfileInstance.PlayerId) : playerEnteredOptionList.ContainsKey(playerProfileInstance.PlayerId));
-			orDefault.gameObject.SetActive(true);
+			playerItem.SetReady(haveAllAnswers ? playerSelectedOptionsList.ContainsKey(playerProfileInstance.PlayerId) : playerEnteredOptionList.ContainsKey(playerProfileInstance.PlayerId));
+			playerItem.gameObject.SetActive(true);
 		}
-		for (int j = playerByState.Count; j < PlayerItemsCache.Count; j++)
+		for (int j = activePlayers.Count; j < PlayerItemsCache.Count; j++)
 		{
 			PlayerItemsCache[j].gameObject.SetActive(false);
 		}
@@ -330,11 +329,11 @@ public class QuestionAnswerSet : Set
 			AnswerScroll.movementType = ScrollRect.MovementType.Elastic;
 			return;
 		}
-		foreach (AnswerItem answerItemsCache in AnswerItemsCache)
+		foreach (AnswerItem answerItem in AnswerItemsCache)
 		{
-			if (anim == answerItemsCache.ShowUIAnim)
+			if (anim == answerItem.ShowUIAnim)
 			{
-				CoroutineRunner.StartCoroutine("ScrollToAnswerItem: " + answerItemsCache.gameObject.name, AnswerScroll.ScrollToChildCoroutine(answerItemsCache.gameObject, 0.3f));
+				CoroutineRunner.StartCoroutine("ScrollToAnswerItem: " + answerItem.gameObject.name, AnswerScroll.ScrollToChildCoroutine(answerItem.gameObject, 0.3f));
 				break;
 			}
 		}

@@ -36,21 +36,17 @@ public class RoundEndSet : Set
 		}
 		if (WaitForPlayerVersion != null)
 		{
-			bool flag = true;
-			using (Dictionary<string, int>.Enumerator enumerator = WaitForPlayerVersion.GetEnumerator())
+			bool allPlayersLoaded = true;
+			foreach (KeyValuePair<string, int> current in WaitForPlayerVersion)
 			{
-				while (enumerator.MoveNext())
+				PlayerProfileInstance playerProfile = Player.GameInstance.GetPlayerProfile(current.Key);
+				if (playerProfile != null && playerProfile.HasTempData)
 				{
-					KeyValuePair<string, int> current = enumerator.Current;
-					PlayerProfileInstance playerProfile = Player.GameInstance.GetPlayerProfile(current.Key);
-					if (playerProfile != null && playerProfile.HasTempData)
-					{
-						flag = false;
-						break;
-					}
+					allPlayersLoaded = false;
+					break;
 				}
 			}
-			if (flag)
+			if (allPlayersLoaded)
 			{
 				RefreshPlayerInfo();
 				WaitForPlayerVersion = null;
@@ -85,10 +81,9 @@ public class RoundEndSet : Set
 		{
 			PsychedMaterial = new Material(ResourceCache.Inst.LoadShaderMaterial("UI-PsychFont-Outline-Shadow"));
 		}
-		Material material = PsychedMaterial;
-		material.SetColor(ResourceCache.ShaderPropertyOutlineColor, new Color(1f, 0.439f, 0.31f));
-		PsychedLogoText.material = material;
-		PsychedText.material = material;
+		PsychedMaterial.SetColor(ResourceCache.ShaderPropertyOutlineColor, new Color(1f, 0.439f, 0.31f));
+		PsychedLogoText.material = PsychedMaterial;
+		PsychedText.material = PsychedMaterial;
 		switch (selectedOption.AnswerType)
 		{
 		case AnswerTypes.CorrectAnswer:
@@ -101,12 +96,12 @@ public class RoundEndSet : Set
 				ShowContent(CorrectPanel);
 				break;
 			}
-			PlayerProfileInstance playerProfile2 = Player.GameInstance.GetPlayerProfile(selectedOption.AnswerKey);
+			PlayerProfileInstance psycherProfile = Player.GameInstance.GetPlayerProfile(selectedOption.AnswerKey);
 			WaitForPlayerVersion = new Dictionary<string, int>();
-			WaitForPlayerVersion[playerProfile2.PlayerId] = playerProfile2.Version;
+			WaitForPlayerVersion[psycherProfile.PlayerId] = psycherProfile.Version;
 			RefreshPlayerInfo();
 			// The with-image panel is used only when the fooling player has a psych face picture.
-			ShowContent((!string.IsNullOrEmpty(playerProfile2.PsychFacePicture)) ? PsychedWithImagePanel : PsychedPanel);
+			ShowContent(!string.IsNullOrEmpty(psycherProfile.PsychFacePicture) ? PsychedWithImagePanel : PsychedPanel);
 			break;
 		case AnswerTypes.Norsavan:
 		{
