@@ -88,12 +88,12 @@ public class GameRoundInstance : FirebaseClassObject
 	}
 
 	/// <summary>
-	/// Returns points keyed by playerId, despite the name scoresByName. Players who earned nothing
+	/// Returns points keyed by playerId, despite the name scoresByPlayerId. Players who earned nothing
 	/// have no entry, and an empty selection list gives an empty dictionary.
 	/// </summary>
 	public Dictionary<string, long> GetScoresForRound()
 	{
-		Dictionary<string, long> scoresByName = new Dictionary<string, long>();
+		Dictionary<string, long> scoresByPlayerId = new Dictionary<string, long>();
 
 		PlayerProfileInstance selectedPlayerForRound = GetSelectedPlayerForRound();
 
@@ -108,7 +108,7 @@ public class GameRoundInstance : FirebaseClassObject
 
 				// Each entry in PlayerSelectedOptionsList is one player's single pick, so a player
 				// earns kPointsForCorrectAnswer (2) at most once per round from this case.
-				scoresByName[selectedByPlayerId] = scoresByName.GetOrDefault(selectedByPlayerId, 0) + kPointsForCorrectAnswer;
+				scoresByPlayerId[selectedByPlayerId] = scoresByPlayerId.GetOrDefault(selectedByPlayerId, 0) + kPointsForCorrectAnswer;
 
 				break;
 
@@ -120,8 +120,8 @@ public class GameRoundInstance : FirebaseClassObject
 					// correct answer for player
 					if (selectedOption.AnswerKey == selectedPlayerForRound.PlayerId)
 					{
-						scoresByName[selectedByPlayerId] = scoresByName.GetOrDefault(selectedByPlayerId, 0) + kPointsForCorrectAnswer;
-						scoresByName[selectedPlayerForRound.PlayerId] = scoresByName.GetOrDefault(selectedPlayerForRound.PlayerId, 0) + kPointsForSuccessfulPsych;
+						scoresByPlayerId[selectedByPlayerId] = scoresByPlayerId.GetOrDefault(selectedByPlayerId, 0) + kPointsForCorrectAnswer;
+						scoresByPlayerId[selectedPlayerForRound.PlayerId] = scoresByPlayerId.GetOrDefault(selectedPlayerForRound.PlayerId, 0) + kPointsForSuccessfulPsych;
 					}
 					// psych players
 					else
@@ -129,7 +129,7 @@ public class GameRoundInstance : FirebaseClassObject
 						// Any other player-written answer that was picked earns its author 1 point
 						// per picker, keyed by AnswerKey (the author's playerId), even if that
 						// author has since dropped.
-						scoresByName[selectedOption.AnswerKey] = scoresByName.GetOrDefault(selectedOption.AnswerKey, 0) + kPointsForSuccessfulPsych;
+						scoresByPlayerId[selectedOption.AnswerKey] = scoresByPlayerId.GetOrDefault(selectedOption.AnswerKey, 0) + kPointsForSuccessfulPsych;
 					}
 				}
 				// correct answer for norsavan
@@ -137,7 +137,7 @@ public class GameRoundInstance : FirebaseClassObject
 				{
 					// With no selected player the real answer is the CorrectAnswer option, so
 					// every picked player-written answer is a psych worth 1 to its author.
-					scoresByName[selectedOption.AnswerKey] = scoresByName.GetOrDefault(selectedOption.AnswerKey, 0) + kPointsForSuccessfulPsych;
+					scoresByPlayerId[selectedOption.AnswerKey] = scoresByPlayerId.GetOrDefault(selectedOption.AnswerKey, 0) + kPointsForSuccessfulPsych;
 				}
 
 
@@ -152,7 +152,7 @@ public class GameRoundInstance : FirebaseClassObject
 			}
 		}
 
-		return scoresByName;
+		return scoresByPlayerId;
 	}
 
 	/// <summary>
@@ -180,7 +180,7 @@ public class GameRoundInstance : FirebaseClassObject
 	/// </summary>
 	public List<PlayerProfileInstance> GetCorrectForRound()
 	{
-		List<PlayerProfileInstance> psychedPlayers = new List<PlayerProfileInstance>();
+		List<PlayerProfileInstance> correctPlayers = new List<PlayerProfileInstance>();
 		PlayerProfileInstance selectedPlayerForRound = GetSelectedPlayerForRound();
 
 		foreach (var answerKvp in PlayerSelectedOptionsList)
@@ -205,11 +205,11 @@ public class GameRoundInstance : FirebaseClassObject
 
 			if (answeringPlayerProfile != null)
 			{
-				psychedPlayers.Add(answeringPlayerProfile);
+				correctPlayers.Add(answeringPlayerProfile);
 			}
 		}
 
-		return psychedPlayers;
+		return correctPlayers;
 	}
 
 	/// <summary>

@@ -120,7 +120,7 @@ public class PlayerPrivateInstance : FirebaseClassObject
 	public bool CanCollectLoginBonus()
 	{
 		long loginBonusesStartingTime = CreatedTime + 24 * 60 * 60;
-		if (App.Inst.EpochTimeInSeconds() <= (double)loginBonusesStartingTime)
+		if (App.Inst.EpochTimeInSeconds() <= loginBonusesStartingTime)
 		{
 			return false;
 		}

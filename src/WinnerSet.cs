@@ -61,7 +61,7 @@ public class WinnerSet : Set
         var roundScores = Player.GameInstance.GameRound.GetScoresForRound();
         var players = Player.GameInstance.GetPlayerByState(PlayerGameStates.Active);
         var highScorePlayers = new List<PlayerProfileInstance>();
-        var highScore = (long)0;
+        long highScore = 0;
 
         foreach (var player in players)
         {
