@@ -270,7 +270,7 @@ public class HomeSet : Set
 
     public void OnContactCSClicked()
     {
-        RenraTo.ShowEmailClient("support@studio.example", Loc.Get("home_ui__cs_button"), string.Empty);
+        SupportEmail.ShowEmailClient("support@studio.example", Loc.Get("home_ui__cs_button"), string.Empty);
     }
 
     private void ShowMoPubBanner()

@@ -75,7 +75,7 @@ public class RateAppPopup : Popup
 		}
 		else
 		{
-			RenraTo.ShowEmailClient("support@studio.example", Loc.Get("popup_ui__low_rating"), string.Empty);
+			SupportEmail.ShowEmailClient("support@studio.example", Loc.Get("popup_ui__low_rating"), string.Empty);
 			PsychAnalytics.TrackRateThisApp(Rating.ToString(), "CS");
 		}
 

@@ -107,7 +107,7 @@ namespace Tests
 
 				game.TopAs<HomeSet>().OnContactCSClicked();
 
-				string log = RenraTo.Decrypt(File.ReadAllText(Path.Combine(game.DataDir, "App.log")), DeviceBridge.GetSavedUdid());
+				string log = SupportEmail.Decrypt(File.ReadAllText(Path.Combine(game.DataDir, "App.log")), DeviceBridge.GetSavedUdid());
 				string[] lines = log.TrimEnd('\n').Split('\n');
 				Assert.Equal(500, lines.Length);
 				Assert.Equal("line 599", lines[lines.Length - 1]);

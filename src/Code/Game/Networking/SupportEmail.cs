@@ -14,9 +14,9 @@ using MfUnity.ThirdParty.Fabric;
 
 namespace Code.Game.Networking
 {
-  public class RenraTo
+  public class SupportEmail
   {
-    public RenraTo()
+    public SupportEmail()
     {
     }
 
