@@ -30,7 +30,7 @@ public static class Player
 			if (_PlayerPrivateInstance != null && _PlayerPrivateInstance != value)
 			{
 				_PlayerPrivateInstance.Dispose();
-				ResourceCache.Inst.UnloadSetAssets("[game_instance_player_picture_fake_set]");
+				ResourceCache.Inst.UnloadSetAssets(GameInstance.kPlayerPictureFakeSet);
 				_PlayerPrivateInstance = null;
 			}
 
@@ -52,7 +52,7 @@ public static class Player
 			if (_GameInstance != null && _GameInstance != value)
 			{
 				_GameInstance.Dispose();
-				ResourceCache.Inst.UnloadSetAssets("[game_instance_player_picture_fake_set]");
+				ResourceCache.Inst.UnloadSetAssets(GameInstance.kPlayerPictureFakeSet);
 				_GameInstance = null;
 			}
 

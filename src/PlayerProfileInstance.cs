@@ -137,13 +137,13 @@ public class PlayerProfileInstance : FirebaseClassObject
 			newPictureUrlDummy,
 			() =>
 			{
-				ResourceCache.Inst.UnloadSetAssets("[game_instance_player_picture_fake_set]");
+				ResourceCache.Inst.UnloadSetAssets(GameInstance.kPlayerPictureFakeSet);
 				PsychAnalytics.TrackChangeProfileImage(pictureUrl, firstPic.ToString());
                 progressWindow.Close();
 			},
 			error =>
 			{
-				ResourceCache.Inst.UnloadSetAssets("[game_instance_player_picture_fake_set]");
+				ResourceCache.Inst.UnloadSetAssets(GameInstance.kPlayerPictureFakeSet);
 				progressWindow.Close();
 				error.BodyMessage = Loc.Get("error_messages__profile_upload_fail");
 			});
@@ -164,13 +164,13 @@ public class PlayerProfileInstance : FirebaseClassObject
 			newPsychFaceDummy,
 			() =>
 			{
-				ResourceCache.Inst.UnloadSetAssets("[game_instance_player_picture_fake_set]");
+				ResourceCache.Inst.UnloadSetAssets(GameInstance.kPlayerPictureFakeSet);
                 PsychAnalytics.TrackChangeProfileImage(pictureUrl, firstPic.ToString());
                 progressWindow.Close();
 			},
 			error =>
 			{
-				ResourceCache.Inst.UnloadSetAssets("[game_instance_player_picture_fake_set]");
+				ResourceCache.Inst.UnloadSetAssets(GameInstance.kPlayerPictureFakeSet);
 				progressWindow.Close();
 				error.BodyMessage = Loc.Get("error_messages__psych_face_upload_fail");
 			});

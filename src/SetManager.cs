@@ -71,9 +71,9 @@ public class PsychSetManager : SetManager
 				}
 			}
 			else if (popToIfExists)
-				PopToSet<T>((T)(object)set, onInit);
+				PopToSet<T>((T)set, onInit);
 			else
-				onInit.SafeInvoke((T)(object)set);
+				onInit.SafeInvoke((T)set);
 		}
 		else
 			base.GoToSet<T>(popToIfExists, onInit, ignoreInheritance);
