@@ -88,7 +88,7 @@ public class GameRoundInstance : FirebaseClassObject
 	}
 
 	/// <summary>
-	/// Returns points keyed by playerId, despite the name scoresByPlayerId. Players who earned nothing
+	/// Returns points keyed by playerId. Players who earned nothing
 	/// have no entry, and an empty selection list gives an empty dictionary.
 	/// </summary>
 	public Dictionary<string, long> GetScoresForRound()
